@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class AgeToggle : MonoBehaviour 
+{
+	public Text label;
+
+	Toggle toggle;
+
+	UnityAction<string> action;
+
+	void Awake()
+	{
+		toggle = GetComponent<Toggle>();
+	}
+
+	/// <summary>
+	/// Earlier listeners are removed first, so calling Set again does not stack callbacks.
+	/// </summary>
+	public void Set(int value, UnityAction<string> a)
+	{
+		label.text = value.ToString();
+		action = a;
+
+		toggle.onValueChanged.RemoveAllListeners();
+		toggle.onValueChanged.AddListener(OnChangeState);
+	}
+
+	public void OnChangeState(bool state)
+	{
+		// Only the toggle being switched on reports its value. Calling this before Set would fail
+		// because action is still null.
+		if(state)
+		{
+			action.Invoke(label.text);
+		}
+	}
+
+	public void Select()
+	{
+		toggle.isOn = true;
+		if(action != null)
+		{
+			action.Invoke(label.text);
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+namespace Lanvano.BehaviourTree
+{
+	public class RandomSelector : CompositeNode
+	{
+		public RandomSelector() : base()
+		{
+		}
+		
+		public RandomSelector(params Node[] argNodes) : base(argNodes)
+		{
+		}
+		
+		protected override BEHAVE_STATE Update(Blackboard blackboard)
+		{	
+			BEHAVE_STATE state = BEHAVE_STATE.INVALID;
+			// The list is reshuffled on every tick, so a resumed index can point at a different
+			// child than before.
+			nodes = Utils.Shuffle(nodes);
+			while(true)
+			{
+				// Throws if there are no children.
+				state = nodes[currentNode].Tick(blackboard);
+				if(state != BEHAVE_STATE.FAILURE)
+				{
+					return state;
+				}
+				
+				if(++currentNode == nodes.Count)
+				{
+					return BEHAVE_STATE.FAILURE;
+				}
+			}
+		}
+	}
+}

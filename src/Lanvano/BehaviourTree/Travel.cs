@@ -1,0 +1,49 @@
+using UnityEngine;
+
+namespace Lanvano.BehaviourTree
+{
+	public class Travel : Node
+	{
+		private NavigationPath travelPath;
+		private PathNavigator pathNavigator;
+		private NavigationWaypoint currentTarget;
+		private NavMeshAgent agent;
+		
+		public Vector3 CurrentTargetLocation
+		{
+			get {
+				return currentTarget.position;
+			}
+		}
+		
+		public Travel(NavMeshAgent argAgent, NavigationPath argPath) : base()
+		{
+			agent = argAgent;
+			travelPath = argPath;
+			pathNavigator = new PathNavigator(argPath);
+		}
+		
+		protected override void OnInitialize()
+		{
+			// A new waypoint is chosen on each entry, meaning after every success or after a
+			// reset.
+			currentTarget = pathNavigator.GetNextWaypoint(1);
+			// Throws when the path is empty, since the navigator then returns null.
+			agent.SetDestination(currentTarget.position);
+		}
+		
+		protected override BEHAVE_STATE Update(Blackboard blackboard)
+		{
+			if(IsStopping())
+			{
+				return BEHAVE_STATE.SUCCESS;
+			}
+			return BEHAVE_STATE.RUNNING;
+		}
+		
+		private bool IsStopping()
+		{
+			return !agent.pathPending && agent.remainingDistance <= agent.stoppingDistance;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class PathFollower : MonoBehaviour 
+{
+	
+	void Start () 
+	{
+	
+	}
+	
+
+	void Update () 
+	{
+	
+	}
+}
