@@ -2,6 +2,23 @@ using UnityEngine;
 
 namespace Lanvano.BehaviourTree
 {
+	/// <summary>
+	/// A node with a single child, which the subclasses tick and whose result they change.
+	/// </summary>
+	public abstract class DecoratorNode : Node
+	{
+		protected Node node;
+		
+		public DecoratorNode() : base()
+		{
+		}
+		
+		public DecoratorNode(Node child) : base()
+		{
+			node = child;
+		}
+	}
+	
 	public sealed class Inverter : DecoratorNode
 	{
 		public Inverter() : base()

@@ -1,0 +1,8 @@
+/// <summary>
+/// Something that equips items on a character.
+/// </summary>
+public interface IEquipHandler
+{
+    bool Equip(EquipableItem item);
+    EquipableItem Unequip();
+}

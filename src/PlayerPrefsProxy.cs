@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Booleans stored in PlayerPrefs as ints (1 true, 0 false).
+/// </summary>
+public static class PlayerPrefsProxy
+{
+	public static bool GetBool(string key, bool defaultValue)
+	{
+		return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
+	}
+
+	public static void SetBool(string key, bool value)
+	{
+		PlayerPrefs.SetInt(key, value ? 1 : 0);
+	}
+}
