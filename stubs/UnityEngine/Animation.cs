@@ -188,7 +188,7 @@ namespace UnityEngine
             // Root motion: forward at the "Speed" parameter; a script's OnAnimatorMove takes it over.
             delta = transform.forward * GetFloat("Speed") * dt;
             bool receiver = false;
-            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) receiver |= EngineLoop.Message(mb, "OnAnimatorMove", null);
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) if (mb.started) receiver |= EngineLoop.Message(mb, "OnAnimatorMove", null); // not before a script's Start
             if (!receiver && applyRootMotion) transform.position += delta;
         }
     }

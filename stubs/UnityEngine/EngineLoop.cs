@@ -30,6 +30,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The old scene is torn down as a scene unload does (OnDisable, OnDestroy), so scripts drop their static subscriptions.
+			foreach (var go in SceneObjects().Where(g => g.transform.parent == null))
+				try { DestroyNow(go); } catch (Exception e) { Console.WriteLine("Reset: " + e.Message); }
 			foreach (var go in allObjects.ToArray()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			allObjects.Clear(); pendingDestroys.Clear(); coroutines.Clear(); invokes.Clear(); loads.Clear();
 			Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.fixedDeltaTime = 0.02f; fixedAccumulator = 0f;
@@ -82,6 +85,7 @@ namespace UnityEngine
 			}
 			foreach (var c in Live()) c.OnEngineUpdate(deltaTime);
 			foreach (var b in Behaviours()) if (b.started && b.enabled) Message(b, "LateUpdate", null);
+			foreach (var cam in Live().OfType<Camera>()) cam.Render();  // each enabled camera draws once a frame
 			RunCoroutines(true);
 			foreach (var d in pendingDestroys.ToArray())
 				if (d.Value <= Time.time + 1e-5f) { pendingDestroys.Remove(d); DestroyNow(d.Key); }
