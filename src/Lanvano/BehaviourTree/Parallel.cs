@@ -66,9 +66,6 @@ namespace Lanvano.BehaviourTree
 					node.Terminate();
 				}
 			}
-			// Overwrites the result Tick is about to store, so after finishing State reads
-			// TERMINATED.
-			State = BEHAVE_STATE.TERMINATED;
 		}
 	}
 }

@@ -30,6 +30,7 @@ namespace Lanvano.BehaviourTree
 			currentTarget = pathNavigator.GetNextWaypoint(1);
 			// Throws when the path is empty, since the navigator then returns null.
 			agent.SetDestination(currentTarget.position);
+			agent.Resume(); // an interrupted AgentTimer may have left the agent stopped
 		}
 		
 		protected override BEHAVE_STATE Update(Blackboard blackboard)

@@ -29,6 +29,7 @@ namespace Lanvano.BehaviourTree
 			currentTarget = pathNavigator.GetRandomWaypoint();
 			// Throws when the path is empty or missing, since the navigator then returns null.
 			agent.SetDestination(currentTarget.position);
+			agent.Resume(); // an interrupted AgentTimer may have left the agent stopped
 		}
 		
 		protected override BEHAVE_STATE Update(Blackboard blackboard)
