@@ -136,6 +136,13 @@ public class CameraMovement : MonoBehaviour {
 		transform.position = newPosition;
 		transform.rotation = newRotation;
 
+		// The fixed-camera transition that SetIsFreeCamera restarts blends in over 2 seconds.
+		if( isTransitioningToFixedCamera ) {
+			fixedCameraTransition = Mathf.Min( fixedCameraTransition + Time.deltaTime * 0.5f, 1.0f );
+			isTransitioningToFixedCamera = fixedCameraTransition < 1.0f;
+			SetTransitionToFixed( fixedCameraTransition );
+		}
+
 		RaycastHit hit;
 
 		// Only obstacles within 2 units behind the head trigger the forced zoom, and only on

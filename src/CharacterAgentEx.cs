@@ -110,8 +110,6 @@ public class CharacterAgentEx : MonoBehaviour {
 				collider.sharedMaterial = highFrictionMat;
 			}
 
-			ClimbData climbState = climbTrigger.QueryClimbData();
-
 			// jumpDelay spaces jumps; timeLastJump keeps updating while airborne, so the delay
 			// counts from landing.
 			if( jump && Time.time > timeLastJump + jumpDelay ) {

@@ -71,6 +71,7 @@ public class CharacterAgentSM : MonoBehaviour
         idleState = new IdleState();
         runningState = new RunningState();
         fallingState = new FallingState();
+        climbingState = new ClimbingState();
 
         // Shared by idle and running, so any frame with no ground contact switches to falling.
         FSMTransition<CharacterAgentSM> aboveGround = new FSMTransition<CharacterAgentSM>(fallingState, new FSMCondition(() => { return onGround == false; }));
@@ -89,9 +90,11 @@ public class CharacterAgentSM : MonoBehaviour
             return moveInput <= 0 && onGround == check; 
         }));
 
+        FSMTransition<CharacterAgentSM> toClimbing = new FSMTransition<CharacterAgentSM>(climbingState, new FSMCondition(() => climb));
         // Transition order sets priority if more than one condition holds.
-        idleState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toRunning, aboveGround });
-        runningState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toIdle, aboveGround });
+        idleState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toClimbing, toRunning, aboveGround });
+        runningState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toClimbing, toIdle, aboveGround });
+        climbingState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { new FSMTransition<CharacterAgentSM>(idleState, new FSMCondition(() => !animator.GetCurrentAnimatorStateInfo(0).IsTag("Climb"))) });
         fallingState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toRunning, groundedIdle });
 
         // Starts in idle and enters it at once, so the first Move already runs a state update.
@@ -116,6 +119,7 @@ public class CharacterAgentSM : MonoBehaviour
 		// Takes the climb result and clears it in the trigger, so a reading counts for one step
 		// only.
 		currentClimbData = climbTrigger.QueryClimbData();
+		ClimbStateCheck();
 
         stateMachine.OnStateMachineUpdate();
 

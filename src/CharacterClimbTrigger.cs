@@ -108,7 +108,7 @@ public class CharacterClimbTrigger : MonoBehaviour
 		testPhase = JUMPTEST_PHASE.MoveBack;
 		// Width is recorded only for low ledges. It is the collider's bounds projected onto
 		// forward.
-		if(ledgePoint.y <= playerHeight * 0.5f)
+		if(ledgePoint.y - player.position.y <= playerHeight * 0.5f)
 		{
             Vector3 bound = fixHit.collider.bounds.size;
             Vector3 fwrd = transform.forward;

@@ -85,7 +85,7 @@ public class ClimbingState : FSMState<CharacterAgentSM>
     {
         // Turns toward the ledge when the player faces more than about 25° away from it.
         Vector3 ledgeDif = fsm.currentClimbData.ledgePoint - fsm.transform.position;
-        ledgeDif.y = fsm.transform.position.y;
+        ledgeDif.y = 0;
         ledgeDif.Normalize();
         
         if (Vector3.Dot(fsm.transform.forward, ledgeDif) < 0.9f)
