@@ -44,7 +44,7 @@ public class Jukebox : MonoBehaviour {
     public void UnPause()
     {
         audioSource.UnPause();
-        notesParticles.Play(true);
+        PlayParticles();
     }
 
     public void Mute()
