@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum Space { World, Self }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -24,8 +23,6 @@ namespace UnityEngine
 			set { var c = this as Component; if (c != null) c.gameObject.name = value; else objectName = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o is Object x && !Alive(x) && !Alive(this)); }
 		public override int GetHashCode() { return id; }
@@ -233,13 +230,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { EngineLoop.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName); }
 		public void StopAllCoroutines() { EngineLoop.coroutines.RemoveAll(c => c.owner == this); }
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return EngineLoop.invokes.Any(i => i.owner == this && i.method == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -276,8 +266,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
 		public Transform Find(string path)
 		{
 			var t = this;
@@ -331,10 +319,6 @@ namespace UnityEngine
 			var v = Quaternion.Inverse(localRotation) * ((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPosition);
 			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(v) : v; }
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
 			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
@@ -358,7 +342,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;

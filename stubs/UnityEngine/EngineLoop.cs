@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> allObjects = new List<GameObject>();
 		internal static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
 		internal static bool building;
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -26,15 +25,13 @@ namespace UnityEngine
 		/// <summary>Raised by Reset so each part of the stand-in can clear its statics.</summary>
 		public static event Action Resetting;
 
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
-
 		public static void Reset()
 		{
 			// The old scene is torn down as a scene unload does (OnDisable, OnDestroy), so scripts drop their static subscriptions.
 			foreach (var go in SceneObjects().Where(g => g.transform.parent == null))
 				try { DestroyNow(go); } catch (Exception e) { Console.WriteLine("Reset: " + e.Message); }
 			foreach (var go in allObjects.ToArray()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-			allObjects.Clear(); pendingDestroys.Clear(); coroutines.Clear(); invokes.Clear(); loads.Clear();
+			allObjects.Clear(); pendingDestroys.Clear(); coroutines.Clear(); loads.Clear();
 			Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.fixedDeltaTime = 0.02f; fixedAccumulator = 0f;
 			PlayerPrefs.DeleteAll();
 			Input.Clear();
@@ -70,13 +67,6 @@ namespace UnityEngine
 			}
 			Time.deltaTime = deltaTime;
 			foreach (var b in Behaviours()) if (b.started && b.enabled) Message(b, "Update", null);
-			foreach (var i in invokes.ToArray())
-			{
-				if (!i.owner) { invokes.Remove(i); continue; }
-				if (Time.time < i.at - 1e-5f) continue;
-				if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
-				Message(i.owner, i.method, null);
-			}
 			RunCoroutines(false);
 			foreach (var op in loads.ToArray())
 			{
@@ -219,9 +209,7 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class Application
@@ -314,7 +302,6 @@ namespace UnityEngine
 		internal static void Clear() { axes.Clear(); keysDown.Clear(); buttons.Clear(); mousePosition = Vector3.zero; mousePresent = true; }
 
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetKey(KeyCode key) { return keysDown.ContainsKey(key); }
 		public static bool GetKeyDown(KeyCode key) { int f; return keysDown.TryGetValue(key, out f) && f == Time.frameCount; }
 		public static bool GetMouseButton(int button) { return buttons.Contains(button); }
@@ -343,6 +330,5 @@ namespace UnityEngine.SceneManagement
 		/// <summary>Raised after a scene load has destroyed the old scene's objects: the host builds the new ones here.</summary>
 		public static UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		internal static void RaiseLoaded(string name) { if (sceneLoaded != null) sceneLoaded(new Scene { name = name }, LoadSceneMode.Single); }
-		public static Scene GetActiveScene() { return new Scene { name = Application.loadedLevelName }; }
 	}
 }
