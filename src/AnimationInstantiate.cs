@@ -19,8 +19,9 @@ public class AnimationInstantiate : StateMachineBehaviour
     {
         // The two times are put in order so the activation time is never after the deactivation
         // time.
-        normalizedActivationTime = Mathf.Min(normalizedActivationTime, normalizedDeactivationTime);
-        normalizedDeactivationTime = Mathf.Max(normalizedActivationTime, normalizedDeactivationTime);
+        float activationTime = normalizedActivationTime;
+        normalizedActivationTime = Mathf.Min(activationTime, normalizedDeactivationTime);
+        normalizedDeactivationTime = Mathf.Max(activationTime, normalizedDeactivationTime);
 
         // Nothing is created until SetTargetParent has been called, and never more than once while
         // an object exists.

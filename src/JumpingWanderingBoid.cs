@@ -71,7 +71,6 @@ public class JumpingWanderingBoid : WanderingBoid
 		{
 			// Steering runs only while not jumping, so no force builds up mid-air.
 			base.Update ();
-			base.ApplySteeringForce();
 		}
 	}
 	

@@ -307,8 +307,8 @@ public class EnvironmentTests
 		var spawn = ScriptableObject.CreateInstance<AnimationInstantiate>();
 		spawn.objectToIntantiate = EngineLoop.MakeAsset(new GameObject("Spark"));
 		spawn.localOffset = Vector3.up;
-		spawn.normalizedActivationTime = 0.2f;
-		spawn.normalizedDeactivationTime = 0.6f;
+		spawn.normalizedActivationTime = 0.6f; // given the wrong way round: shown from 0.2 to 0.6
+		spawn.normalizedDeactivationTime = 0.2f;
 		anim.AddBehaviour("Wave", 0, wave);
 		anim.AddBehaviour("Jump", 0, jump);
 		anim.AddBehaviour("Jump", 0, spawn);

@@ -228,14 +228,30 @@ public class NpcTests
 		Assert.Equal(S.FAILURE, Tick(new Parallel(RETURN_POLICY.REQUIRE_ONE, RETURN_POLICY.REQUIRE_ALL, new Step(S.FAILURE), new Step(S.FAILURE))));
 	}
 
+	// In any shuffled order the long child is started once and runs to its end before the composite finishes.
 	[Fact]
-	public void UntilFailRestartsItsChildUntilItFails()
+	public void RandomCompositesFinishTheirRunningChildBeforeMovingOn()
+	{
+		Random.InitState(3);
+		for (int run = 0; run < 20; run++)
+		{
+			Step seqLong = new Step(S.RUNNING, S.RUNNING, S.SUCCESS), selLong = new Step(S.RUNNING, S.RUNNING, S.FAILURE);
+			Node seq = new RandomSequence(new Step(S.SUCCESS), seqLong, new Step(S.SUCCESS));
+			Node sel = new RandomSelector(new Step(S.FAILURE), selLong, new Step(S.FAILURE));
+			Assert.Equal(S.SUCCESS, Tick(seq, 3));
+			Assert.Equal(S.FAILURE, Tick(sel, 3));
+			Assert.Equal((1, 3, 1, 3), (seqLong.starts, seqLong.ticks, selLong.starts, selLong.ticks));
+		}
+	}
+
+	[Fact]
+	public void UntilFailRestartsAFinishedChildAndResumesARunningOne()
 	{
 		Step child = new Step(S.SUCCESS, S.RUNNING, S.FAILURE);
 		var node = new UntilFail(child);
 		Assert.Equal(S.RUNNING, Tick(node, 2));
 		Assert.Equal(S.SUCCESS, Tick(node));
-		Assert.Equal((3, 3), (child.starts, child.ticks));
+		Assert.Equal((2, 3), (child.starts, child.ticks));
 	}
 
 	[Fact]

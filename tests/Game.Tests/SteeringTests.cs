@@ -96,6 +96,7 @@ public class SteeringTests
 			EngineLoop.Frame(0.1f);
 			if (boid.transform.position.y > 1e-4f) start = Time.time - 0.1f;
 			else Assert.Equal(0f, boid.transform.position.y);
+			if (start < 0f) Assert.InRange(Vector3.Distance(before, boid.transform.position), 0f, boid.maxSpeed * 0.1f + 1e-4f);
 		}
 		Assert.InRange(start, 7f, 60.2f);
 		Assert.True(velocity.sqrMagnitude > 0.01f);

@@ -93,9 +93,6 @@ namespace Lanvano.BehaviourTree
 			BEHAVE_STATE childStatus = node.Tick(blackboard);
 			if(childStatus == BEHAVE_STATE.FAILURE)
 				return BEHAVE_STATE.SUCCESS;
-			// Any non-failure result restarts the child so the next tick calls its OnInitialize
-			// again.
-			node.Reset();
 			return BEHAVE_STATE.RUNNING;
 		}
 	}

@@ -13,12 +13,15 @@ namespace Lanvano.BehaviourTree
 		{
 		}
 		
+		protected override void OnInitialize()
+		{
+			base.OnInitialize();
+			nodes = Utils.Shuffle(nodes);
+		}
+		
 		protected override BEHAVE_STATE Update(Blackboard blackboard)
 		{	
 			BEHAVE_STATE state = BEHAVE_STATE.INVALID;
-			// The list is reshuffled on every tick, so a resumed index can point at a different
-			// child than before.
-			nodes = Utils.Shuffle(nodes);
 			while(true)
 			{
 				// Throws if there are no children.

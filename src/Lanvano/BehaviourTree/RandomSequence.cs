@@ -13,11 +13,15 @@ namespace Lanvano.BehaviourTree
 		{
 		}
 		
+		protected override void OnInitialize()
+		{
+			base.OnInitialize();
+			nodes = Utils.Shuffle(nodes);
+		}
+		
 		protected override BEHAVE_STATE Update(Blackboard blackboard)
 		{	
 			BEHAVE_STATE state = BEHAVE_STATE.INVALID;
-			// Reshuffled every tick, so the child at currentNode may change between ticks.
-			nodes = Utils.Shuffle(nodes);
 			while(true)
 			{
 				// Throws if there are no children.
