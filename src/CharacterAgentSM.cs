@@ -95,7 +95,7 @@ public class CharacterAgentSM : MonoBehaviour
         idleState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toClimbing, toRunning, aboveGround });
         runningState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toClimbing, toIdle, aboveGround });
         climbingState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { new FSMTransition<CharacterAgentSM>(idleState, new FSMCondition(() => !animator.GetCurrentAnimatorStateInfo(0).IsTag("Climb"))) });
-        fallingState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { toRunning, groundedIdle });
+        fallingState.SetTransitions(new FSMTransition<CharacterAgentSM>[] { groundedIdle, toRunning });
 
         // Starts in idle and enters it at once, so the first Move already runs a state update.
         stateMachine = new FSM<CharacterAgentSM>(this, idleState);

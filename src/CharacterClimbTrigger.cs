@@ -50,8 +50,9 @@ public class CharacterClimbTrigger : MonoBehaviour
 		float maxClimbHeight = playerHeight * maxClimbHeightMultiplier;
 
 		Vector3 ledgePoint = transform.position;
-		// -1 means no ledge was found. The check further down treats any y at or below 0 as none.
-		ledgePoint.y = -1;
+		// One below the feet means no ledge was found. The check further down treats any height at
+		// or below the feet as none.
+		ledgePoint.y = player.position.y - 1;
 
 		testPhase = JUMPTEST_PHASE.CheckUp;
 		// Looks for a ceiling above the head within the maximum climb height. Any hit closer than
@@ -89,7 +90,7 @@ public class CharacterClimbTrigger : MonoBehaviour
 			}
 		}
 
-        if (ledgePoint.y <= 0)
+        if (ledgePoint.y <= player.position.y)
         {
             Utils.DebugLog(gameObject, "Climb not necessary!");
             return;

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// The touch input module that also hands each pointer down, up and click to its observers, in
-/// the order they were added.
+/// The touch input module that also hands each pointer down and up, and each click on an object
+/// that took the press, to its observers, in the order they were added.
 /// </summary>
 public class TouchInputModuleEx : TouchInputModule
 {
@@ -31,6 +31,8 @@ public class TouchInputModuleEx : TouchInputModule
 	public override void ProcessPointerClick(PointerEventData eventData)
 	{
 		base.ProcessPointerClick(eventData);
+		if(eventData.pointerPress == null)
+			return;
 		for(int i = 0; i < observers.Count; i++)
 			observers[i].OnPointerClickObserved(eventData);
 	}

@@ -64,6 +64,8 @@ public class PlayerTests
 		for (int i = 0; i < 10 && !State(p).Contains("Falling"); i++) EngineLoop.Frame(0.1f);
 		Assert.Contains("Falling", State(p));
 		Input.SetAxis("Vertical", 0f);
+		for (int i = 0; i < 100 && State(p).Contains("Falling"); i++) EngineLoop.Frame(0.02f);
+		Assert.Contains("Idle", State(p)); // on the landing step
 		EngineLoop.Run(20f);
 		Assert.Contains("Idle", State(p));
 		Assert.Equal(-1f, p.transform.position.y, 2);
@@ -98,6 +100,18 @@ public class PlayerTests
 		Assert.True(p.transform.up.y > 0.99f);
 		anim.Play("Idle", 0);
 		EngineLoop.Frame(0.02f);
+		Assert.Contains("Idle", State(p));
+	}
+
+	// The player stands on ground at y 1; a post beside its path leaves the raised capsule clear at once.
+	[Fact]
+	public void ObstacleBesideThePathOnRaisedGroundIsNoLedge()
+	{
+		var p = Level(0);
+		var post = Box(new Vector3(2, 1.5f, p.transform.position.z + 1), new Vector3(0.5f, 1, 0.5f), 8);
+		Enter(p.transform.GetChild(0).gameObject, post);
+		EngineLoop.Frame(0.02f);
+		Assert.Equal(0f, p.GetComponent<Animator>().GetFloat("ObstacleHeight"));
 		Assert.Contains("Idle", State(p));
 	}
 
@@ -189,6 +203,21 @@ public class PlayerTests
 		door.busy = busy;
 		EventSystem.PointerClick(door.gameObject, new PointerEventData(EventSystem.current));
 		Assert.Same(busy ? null : p, door.by);
+	}
+
+	[Fact]
+	public void TapOnBareGroundChangesNothing()
+	{
+		var p = Level(0);
+		Vector3 at = p.transform.position;
+		var ground = Box(new Vector3(0, 0.5f, 5), new Vector3(5, 1, 4));
+		var tap = new PointerEventData(EventSystem.current);
+		EventSystem.PointerDown(ground, tap);
+		EventSystem.PointerUp(ground, tap);
+		EventSystem.PointerClick(ground, tap);
+		EngineLoop.Frame(0.02f);
+		Assert.Equal(at, p.transform.position);
+		Assert.Contains("Idle", State(p));
 	}
 
 	[Theory]
