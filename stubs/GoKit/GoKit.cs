@@ -34,6 +34,12 @@ public static class Go
 
     internal static void Remove(GoTween t) { tweens.Remove(t); }
 
+    // Stops every tween of the target where it stands, with no completion callback.
+    public static void killAllTweensWithTarget(object target)
+    {
+        foreach (var t in tweens.ToArray()) if (t.target == target) t.Kill();
+    }
+
     internal static void Tick(float dt) { foreach (var t in tweens.ToArray()) t.Tick(dt); }
 }
 
@@ -74,7 +80,7 @@ public class GoTweenConfig
 
 public class GoTween
 {
-    readonly object target;
+    internal readonly object target;
     readonly float duration;
     readonly GoEaseType ease;
     readonly int iterations;
@@ -154,9 +160,14 @@ public class GoTween
 
     void Finish()
     {
+        Kill();
+        onComplete?.Invoke(this);
+    }
+
+    internal void Kill()
+    {
         finished = true; playing = false;
         Go.Remove(this);
-        onComplete?.Invoke(this);
     }
 
     void Apply(float t)

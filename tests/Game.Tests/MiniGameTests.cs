@@ -112,19 +112,26 @@ public class MiniGameTests : IDisposable
 		Assert.Equal(1f, label.color.a);
 	}
 
+	// A new label shown during the old one's fill, then during its fade, runs its own fill and stays up 3 s.
 	[Fact]
-	public void NewLabelCancelsTheOldFadeAndLevelsPastTheLastUseTheLast()
+	public void NewLabelStopsTheOldFillAndFadeAndLevelsPastTheLastUseTheLast()
 	{
 		var board = Board();
 		var label = board.inspirationLabel;
 		board.ShowInspirationLabel(0);
-		EngineLoop.Run(2f, 0.05f);
+		EngineLoop.Run(0.2f, 0.05f);
+		board.ShowInspirationLabel(0);
+		EngineLoop.Run(0.25f, 0.05f);
+		Assert.Equal(Mathf.Sin(Mathf.PI / 4), label.fillAmount, 3);
+		EngineLoop.Run(2.55f, 0.05f);
+		Assert.True(label.color.a < 0.9f);
 		board.ShowInspirationLabel(7);
-		EngineLoop.Run(1.1f, 0.05f);
+		EngineLoop.Run(2.4f, 0.05f);
 		Assert.Equal("Super", label.sprite.name);
-		Assert.True(label.enabled);
 		Assert.Equal(1f, label.color.a);
-		EngineLoop.Run(2f, 0.05f);
+		EngineLoop.Run(0.5f, 0.05f);
+		Assert.True(label.enabled);
+		EngineLoop.Run(0.2f, 0.05f);
 		Assert.False(label.enabled);
 	}
 

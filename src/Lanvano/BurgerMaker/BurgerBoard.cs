@@ -166,8 +166,10 @@ namespace Lanvano.BurgerMaker
         
         private void ResetLabel()
         {
-            // Stops a pending fade coroutine so a new label is not hidden by the previous one.
+            // Stops a pending fade coroutine and the label's fill and fade tweens so a new label is
+            // not hidden by the previous one.
             StopAllCoroutines();
+            Go.killAllTweensWithTarget(inspirationLabel);
             inspirationLabel.enabled = false;
             
             Color color = inspirationLabel.color;
