@@ -313,12 +313,17 @@ namespace UnityEngine
 		public float aspect { get { return fixedAspect ?? (float)pixelWidth / pixelHeight; } set { fixedAspect = value; } }
 		public void ResetAspect() { fixedAspect = null; }
 
-		/// <summary>Records one render and sends OnPreRender and OnPostRender to the camera's scripts, as a draw would.</summary>
+		/// <summary>Records one render and sends OnPreRender and OnPostRender to the camera's enabled scripts, as a draw would.</summary>
 		public void Render()
 		{
-			SendMessage("OnPreRender", SendMessageOptions.DontRequireReceiver);
+			SendToEnabledScripts("OnPreRender");
 			renderCount++;
-			SendMessage("OnPostRender", SendMessageOptions.DontRequireReceiver);
+			SendToEnabledScripts("OnPostRender");
+		}
+
+		void SendToEnabledScripts(string message)
+		{
+			foreach (MonoBehaviour b in GetComponents<MonoBehaviour>()) if (b.enabled) EngineLoop.Message(b, message, null);
 		}
 
 		/// <summary>Copies the other camera's settings and its transform's position and rotation.</summary>

@@ -136,6 +136,13 @@ public class EnvironmentTests
 		Assert.True(Shader.IsKeywordEnabled("REFRACTION_OFF") && !Shader.IsKeywordEnabled("REFRACTION_ON"));
 		helper.enabled = true;
 		Assert.True(Shader.IsKeywordEnabled("REFRACTION_ON") && !Shader.IsKeywordEnabled("REFRACTION_OFF"));
+		water.isVisible = true;
+		helper.enabled = false;
+		EngineLoop.Frame(0.1f);
+		Assert.Equal(1, refr.renderCount);
+		var lone = Add<Camera>(Vector3.zero).gameObject.AddComponent<WaterHelper>();
+		EngineLoop.Frame(0.1f);
+		Assert.False(lone.enabled);
 	}
 
 	[Fact]
