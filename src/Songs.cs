@@ -1,10 +1,8 @@
 /// <summary>
-/// One song of the disco game as SongsDatabase's XML lists it.
+/// One song of the disco game: the element type of SongsDatabase's list, which reads its songs
+/// into dictionaries.
 /// </summary>
 [System.Serializable]
 public class Songs
 {
-    public string name;
-    public int index;
-    public int starsRequired;
 }
