@@ -8,13 +8,9 @@ namespace UnityEngine
     {
         internal int full, shortHash, tag;
         internal float time, len;
-        public int fullPathHash { get { return full; } }
-        public int nameHash { get { return full; } }
         public int shortNameHash { get { return shortHash; } }
-        public int tagHash { get { return tag; } }
         public float length { get { return len; } }
         public float normalizedTime { get { return len > 0 ? time / len : 0f; } }
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == full || h == shortHash; }
         public bool IsTag(string tag) { return Animator.StringToHash(tag) == this.tag; }
     }
 
@@ -164,12 +160,9 @@ namespace UnityEngine
             return layerIndex >= 0 && layerIndex < current.Count ? current[layerIndex] : default(AnimatorStateInfo);
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return GetCurrentAnimatorStateInfo(layerIndex); }
         public bool IsInTransition(int layerIndex) { return false; }
 
         public Vector3 deltaPosition { get { return delta; } }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
-        public Vector3 rootPosition { get { return transform.position + delta; } }
         public Quaternion rootRotation { get { return transform.rotation; } }
 
         internal override void OnEngineUpdate(float dt)

@@ -241,8 +241,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { }
 	}
@@ -296,9 +294,6 @@ namespace UnityEngine
 
 		/// <summary>For the host: the value an axis reads until it is set again.</summary>
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-		/// <summary>For the host: presses (from the next frame's view, this frame) or releases a key.</summary>
-		public static void SetKey(KeyCode key, bool down) { if (down) keysDown[key] = Time.frameCount + 1; else keysDown.Remove(key); }
-		public static void SetMouseButton(int button, bool down) { if (down) buttons.Add(button); else buttons.Remove(button); }
 		internal static void Clear() { axes.Clear(); keysDown.Clear(); buttons.Clear(); mousePosition = Vector3.zero; mousePresent = true; }
 
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }

@@ -28,7 +28,6 @@ namespace UnityEngine.EventSystems
 		public GameObject gameObject;
 		public float distance;
 		public Vector3 worldPosition;
-		public Vector3 worldNormal;
 	}
 
 	public class BaseEventData
@@ -44,7 +43,6 @@ namespace UnityEngine.EventSystems
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public int pointerId;
 		public Vector2 position, delta, pressPosition;
 		public GameObject pointerEnter, pointerPress, rawPointerPress, pointerDrag;
 		public RaycastResult pointerCurrentRaycast, pointerPressRaycast;

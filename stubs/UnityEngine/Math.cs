@@ -123,12 +123,6 @@ namespace UnityEngine
             return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
         }
 
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal)
-        {
-            float sqr = Dot(planeNormal, planeNormal);
-            return sqr < 1e-12f ? v : v - planeNormal * (Dot(v, planeNormal) / sqr);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -376,7 +370,6 @@ namespace UnityEngine
 
         public static float Sin(float f) { return (float)System.Math.Sin(f); }
         public static float Cos(float f) { return (float)System.Math.Cos(f); }
-        public static float Asin(float f) { return (float)System.Math.Asin(f); }
         public static float Acos(float f) { return (float)System.Math.Acos(f); }
         public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
@@ -387,8 +380,6 @@ namespace UnityEngine
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         internal static string Format(string format, params object[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
-        public static float Floor(float f) { return (float)System.Math.Floor(f); }
-        public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
         public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
@@ -406,22 +397,6 @@ namespace UnityEngine
             t = -2f * t * t * t + 3f * t * t;
             return to * t + from * (1f - t);
         }
-
-        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
-        }
-
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            return d > 180f ? d - 360f : d;
-        }
-
-        public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
     }
 
     public struct Bounds
@@ -432,7 +407,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 extents { get { return m_Extents; } }
         public Vector3 size { get { return m_Extents * 2f; } }
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
@@ -453,8 +427,6 @@ namespace UnityEngine
 
         public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
         public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
     }
 
     public struct LayerMask

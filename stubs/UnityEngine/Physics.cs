@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
         public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
     }
@@ -85,7 +84,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         static Physics() { EngineLoop.Resetting += () => gravity = new Vector3(0, -9.81f, 0); }

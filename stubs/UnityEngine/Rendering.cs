@@ -19,7 +19,6 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		bool created;
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
@@ -30,9 +29,8 @@ namespace UnityEngine
 		public bool generateMips { get; set; } = true;
 		/// <summary>For the host: how often DiscardContents was called.</summary>
 		public int discardCount { get; private set; }
-		public bool Create() { return created = true; }
-		public void Release() { created = false; }
-		public bool IsCreated() { return created; }
+		public bool Create() { return true; }
+		public void Release() { }
 		public void DiscardContents() { discardCount++; }
 		public void SetGlobalShaderProperty(string propertyName) { Shader.SetGlobalTexture(propertyName, this); }
 	}
@@ -71,13 +69,9 @@ namespace UnityEngine
 		public static void DisableKeyword(string keyword) { keywords.Remove(keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 
-		public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
 		public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
-		public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
 		public static void SetGlobalTexture(string name, Texture value) { globals[name] = value; }
-		public static float GetGlobalFloat(string name) { return RenderingHelp.Float(globals, name); }
 		public static Vector4 GetGlobalVector(string name) { return RenderingHelp.Vector(globals, name); }
-		public static Color GetGlobalColor(string name) { return RenderingHelp.Colour(globals, name); }
 		public static Texture GetGlobalTexture(string name) { object v; return globals.TryGetValue(name, out v) ? v as Texture : null; }
 	}
 
@@ -155,8 +149,6 @@ namespace UnityEngine
 		public Vector4 GetVector(string propertyName) { return RenderingHelp.Vector(props, propertyName); }
 		public void SetMatrix(string propertyName, Matrix4x4 value) { props[propertyName] = value; }
 		public Matrix4x4 GetMatrix(string propertyName) { object v; return props.TryGetValue(propertyName, out v) && v is Matrix4x4 ? (Matrix4x4)v : new Matrix4x4(); }
-		public void SetTexture(string propertyName, Texture value) { props[propertyName] = value; }
-		public Texture GetTexture(string propertyName) { object v; return props.TryGetValue(propertyName, out v) ? v as Texture : null; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 
@@ -168,7 +160,7 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		Vector3[] verts = new Vector3[0];
-		Vector2[] uv0 = new Vector2[0], uv1 = new Vector2[0], uv2_ = new Vector2[0], uv3_ = new Vector2[0];
+		Vector2[] uv2_ = new Vector2[0];
 		Color[] cols = new Color[0];
 		int[] tris = new int[0];
 		List<string> shapes = new List<string>();
@@ -177,13 +169,9 @@ namespace UnityEngine
 
 		// Arrays go in and out as copies, as in the engine.
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); RecalculateBounds(); } }
-		public Vector2[] uv { get { return (Vector2[])uv0.Clone(); } set { uv0 = (Vector2[])value.Clone(); } }
-		public Vector2[] uv2 { get { return (Vector2[])uv1.Clone(); } set { uv1 = (Vector2[])value.Clone(); } }
 		public Vector2[] uv3 { get { return (Vector2[])uv2_.Clone(); } set { uv2_ = (Vector2[])value.Clone(); } }
-		public Vector2[] uv4 { get { return (Vector2[])uv3_.Clone(); } set { uv3_ = (Vector2[])value.Clone(); } }
 		public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
 		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
-		public int vertexCount { get { return verts.Length; } }
 		public Bounds bounds { get; set; }
 
 		public void RecalculateBounds()
@@ -193,7 +181,6 @@ namespace UnityEngine
 		}
 
 		public int blendShapeCount { get { return shapes.Count; } }
-		public string GetBlendShapeName(int shapeIndex) { return shapes[shapeIndex]; }
 		/// <summary>Records the shape's name only (the frame's deltas are not kept).</summary>
 		public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
 		{
@@ -204,7 +191,7 @@ namespace UnityEngine
 		{
 			return new Mesh
 			{
-				name = copyName, verts = verts, uv0 = uv0, uv1 = uv1, uv2_ = uv2_, uv3_ = uv3_, cols = cols, tris = tris,
+				name = copyName, verts = verts, uv2_ = uv2_, cols = cols, tris = tris,
 				bounds = bounds, shapes = new List<string>(shapes)
 			};
 		}
@@ -311,7 +298,6 @@ namespace UnityEngine
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 		/// <summary>Width over height of the target, unless set.</summary>
 		public float aspect { get { return fixedAspect ?? (float)pixelWidth / pixelHeight; } set { fixedAspect = value; } }
-		public void ResetAspect() { fixedAspect = null; }
 
 		/// <summary>Records one render and sends OnPreRender and OnPostRender to the camera's enabled scripts, as a draw would.</summary>
 		public void Render()
@@ -344,20 +330,6 @@ namespace UnityEngine
 			float nx = p.x / pixelWidth * 2f - 1f, ny = p.y / pixelHeight * 2f - 1f;
 			var local = new Vector3(nx * p.z * Tan * aspect, ny * p.z * Tan, p.z);
 			return transform.position + transform.rotation * local;
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float nx = l.x / (l.z * Tan * aspect), ny = l.y / (l.z * Tan);
-			return new Vector3((nx + 1f) * 0.5f * pixelWidth, (ny + 1f) * 0.5f * pixelHeight, l.z);
-		}
-
-		/// <summary>From the near plane through the screen point.</summary>
-		public Ray ScreenPointToRay(Vector3 p)
-		{
-			var o = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
-			return new Ray(o, o - transform.position);
 		}
 	}
 
@@ -419,15 +391,12 @@ namespace UnityEngine
 		public float startSpeed { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
-		public float emissionRate { get; set; } = 10f;
-		public float playbackSpeed { get; set; } = 1f;
 		public int maxParticles { get; set; } = 1000;
 		public ParticleSystemSimulationSpace simulationSpace { get; set; } = ParticleSystemSimulationSpace.Local;
 
 		/// <summary>Playing until stopped or paused; before any call, as playOnAwake says.</summary>
 		public bool isPlaying { get { return (playing ?? playOnAwake) && !paused; } }
 		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !(playing ?? playOnAwake) && !paused; } }
 		public int particleCount { get { return particles.Count; } }
 
 		IEnumerable<ParticleSystem> Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }

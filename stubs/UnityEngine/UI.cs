@@ -125,20 +125,11 @@ namespace UnityEngine.UI
 
 		IEnumerable<Toggle> Members() { return FindObjectsOfType<Toggle>().Where(t => t.group == this && t.IsActive()); }
 		public IEnumerable<Toggle> ActiveToggles() { return Members().Where(t => t.isOn); }
-		public bool AnyTogglesOn() { return ActiveToggles().Any(); }
 
 		/// <summary>Switches off every other member.</summary>
 		public void NotifyToggleOn(Toggle toggle)
 		{
 			foreach (var t in ActiveToggles().ToArray()) if (t != toggle) t.isOn = false;
-		}
-
-		public void SetAllTogglesOff()
-		{
-			bool keep = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (var t in ActiveToggles().ToArray()) t.isOn = false;
-			allowSwitchOff = keep;
 		}
 	}
 
@@ -187,17 +178,12 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> verts = new List<UIVertex>();
 		readonly List<int> indices = new List<int>();
 
-		public int currentVertCount { get { return verts.Count; } }
-		public int currentIndexCount { get { return indices.Count; } }
 		public void Clear() { verts.Clear(); indices.Clear(); }
 		public void Dispose() { }
 
 		public void AddVert(UIVertex v) { verts.Add(v); }
 		public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
 		public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = verts[i]; }
-		public void SetUIVertex(UIVertex vertex, int i) { verts[i] = vertex; }
-		/// <summary>Read-back of the triangle indices, for the host.</summary>
-		public int GetIndex(int i) { return indices[i]; }
 
 		/// <summary>One vertex per triangle corner.</summary>
 		public void GetUIVertexStream(List<UIVertex> stream)
