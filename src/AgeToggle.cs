@@ -37,12 +37,15 @@ public class AgeToggle : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Switching an off toggle on reports through OnChangeState; an already-on one reports here.
+	/// </summary>
 	public void Select()
 	{
-		toggle.isOn = true;
-		if(action != null)
+		if(toggle.isOn && action != null)
 		{
 			action.Invoke(label.text);
 		}
+		toggle.isOn = true;
 	}
 }

@@ -196,8 +196,8 @@ public class CameraMovement : MonoBehaviour {
 
 		newRotation = Quaternion.Slerp( newRotation, targetRotation, transition );
 
-		// Writes the blended angles back so the next frame continues from them.
-		rot = newRotation.eulerAngles;
+		// Only the yaw is written back: keeping the tilt in rot.x would add 10 more every frame.
+		rot.y = newRotation.eulerAngles.y;
 
 		newPosition = newRotation * new Vector3( 0.0f, 0.0f, -cameraDistance ) + playerHeadPosition;
 

@@ -83,8 +83,8 @@ public class CharacterAgentEx : MonoBehaviour {
 
 		JumpSlopeCheck( out slopeJump, out slope );
 
-		// A drop ahead detected by JumpSlopeCheck forces a jump.
-		jump |= slopeJump;
+		// A drop ahead detected by JumpSlopeCheck forces a jump while moving toward it.
+		jump |= slopeJump && moveSpeed > 0.0f;
 
 		if( onGround ) {
 
@@ -159,7 +159,7 @@ public class CharacterAgentEx : MonoBehaviour {
 
 		RaycastHit hit;
 
-		if( Physics.Raycast( ray, out hit, playerHeight, groundCheckMask )) {
+		if( Physics.Raycast( ray, out hit, Mathf.Infinity, groundCheckMask )) {
 
 			// Ground lower than playerHeight below the feet counts as a ledge drop and sets jump.
 			if( transform.position.y - hit.point.y > playerHeight ) {

@@ -214,7 +214,7 @@ public class CharacterAgentSM : MonoBehaviour
         Vector3 rayEnd = transform.position + frontOffset;
         Ray ray = new Ray(rayStart, rayEnd - rayStart);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, playerHeight, groundCheckMask))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, groundCheckMask))
         {
             if (transform.position.y - hit.point.y > playerHeight)
             {

@@ -108,10 +108,10 @@ public class CharacterClimbTrigger : MonoBehaviour
 
 		testPhase = JUMPTEST_PHASE.MoveBack;
 		// Width is recorded only for low ledges. It is the collider's bounds projected onto
-		// forward.
+		// forward: the one under the ledge point, or the entering one when the cast met none.
 		if(ledgePoint.y - player.position.y <= playerHeight * 0.5f)
 		{
-            Vector3 bound = fixHit.collider.bounds.size;
+            Vector3 bound = (fixHit.collider != null ? fixHit.collider : other).bounds.size;
             Vector3 fwrd = transform.forward;
 			bound.x *= fwrd.x;
             bound.y *= fwrd.y;

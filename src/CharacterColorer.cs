@@ -68,8 +68,8 @@ public class CharacterColorer : MonoBehaviour
         for (int i = 0; i < rendererToColor.Length; i++)
         {
             // Compares names up to the first '(', so "Body (Instance)" matches "Body".
-            string srcName = source.name.Split('(')[0];
-            string dstName = rendererToColor[i].sharedMaterial.name.Split('(')[0];
+            string srcName = source.name.Split('(')[0].Trim();
+            string dstName = rendererToColor[i].sharedMaterial.name.Split('(')[0].Trim();
             if (srcName != dstName) continue;
             rendererToColor[i].sharedMaterial = mtrl;
         }

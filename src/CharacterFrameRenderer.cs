@@ -50,7 +50,7 @@ public class CharacterFrameRenderer : MonoBehaviour
         image = null;
 
         // Frees the contents of the render texture shared with the preview image.
-        if(camera.targetTexture != null)
+        if(camera != null && camera.targetTexture != null)
         {
             camera.targetTexture.DiscardContents();
         }

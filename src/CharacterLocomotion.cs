@@ -45,7 +45,7 @@ public class CharacterLocomotion
 	{
 		AnimatorStateInfo currState = animator.GetCurrentAnimatorStateInfo(0);
 
-		bool inIdleTag = currState.IsTag(machine_ClimbTag);
+		bool inIdleTag = currState.IsTag(machine_IdleTag);
 
         // Smaller speeds damp faster. maxSpeedValueInv is 0.25, so speed 0.2 gives 0.05 and speed
         // 2 is capped at 0.1.

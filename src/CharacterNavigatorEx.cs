@@ -33,7 +33,7 @@ public class CharacterNavigatorEx : MonoBehaviour, IPointerEventObserver
 		// Camera-relative input on the ground plane. Forward is flattened and normalised, so
 		// looking down does not slow the walk.
 		velocity = (inputV * fwrd + inputH * cam.transform.right);
-		if(Input.GetKeyDown(KeyCode.LeftShift)) velocity = velocity * 0.5f;
+		if(Input.GetKey(KeyCode.LeftShift)) velocity = velocity * 0.5f;
 	}
 
 	/// <summary>

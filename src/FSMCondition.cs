@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Runtime.CompilerServices;
 
 public class FSMCondition {
     private System.Func<bool> testFunc;
@@ -11,10 +12,10 @@ public class FSMCondition {
     }
 
     /// <summary>
-    /// The delegate itself is shared, not duplicated.
+    /// A copy of the same kind; the delegate itself is shared, not duplicated.
     /// </summary>
     public virtual FSMCondition DeepCopy () {
-        return new FSMCondition(this.testFunc);
+        return (FSMCondition)MemberwiseClone();
     }
 }
 
@@ -22,16 +23,16 @@ public class FSMCondition {
 /// Returns true at most once per set value and then resets itself.
 /// </summary>
 public class FSMTriggerCondition : FSMCondition {
-    bool cond;
+    StrongBox<bool> cond;
 
-    public FSMTriggerCondition (ref bool condition) {
-        // The ref value is copied once; later changes to the caller's variable are not seen.
+    public FSMTriggerCondition (StrongBox<bool> condition) {
+        // The caller's box is kept, so its later changes are seen and the reset reaches it.
         cond = condition;
     }
 
     public override bool Test () {            
-        bool result = cond;
-        cond = false;
+        bool result = cond.Value;
+        cond.Value = false;
         return result;
     }
 }

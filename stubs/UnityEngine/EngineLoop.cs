@@ -294,6 +294,8 @@ namespace UnityEngine
 
 		/// <summary>For the host: the value an axis reads until it is set again.</summary>
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+		/// <summary>For the host: presses a key (GetKeyDown answers true in the next frame only) or releases it.</summary>
+		public static void SetKey(KeyCode key, bool down) { if (down) keysDown[key] = Time.frameCount + 1; else keysDown.Remove(key); }
 		internal static void Clear() { axes.Clear(); keysDown.Clear(); buttons.Clear(); mousePosition = Vector3.zero; mousePresent = true; }
 
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }

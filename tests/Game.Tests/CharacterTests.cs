@@ -6,7 +6,8 @@ using Xunit;
 
 public class CharacterTests
 {
-	static readonly Material body = new Material((Shader)null) { name = "Body" }, eyes = new Material((Shader)null) { name = "Eyes" };
+	static readonly Material body = new Material((Shader)null) { name = "Body" }, eyes = new Material((Shader)null) { name = "Eyes" },
+		instance = new Material(body) { name = "Body (Instance)" };
 
 	public CharacterTests() { EngineLoop.Reset(); }
 
@@ -23,7 +24,7 @@ public class CharacterTests
 	static EquipableItemData[] Data(EQUIP_SLOT slot, params string[] names) =>
 		names.Select(n => { var d = ScriptableObject.CreateInstance<EquipableItemData>(); d.item = Item(n, slot); return d; }).ToArray();
 
-	// Four slots, hidden models named after the items, two body renderers and an eyes one.
+	// Four slots, hidden models named after the items, two body renderers (one with an instance of the material) and an eyes one.
 	static GameObject Character(string name, bool asset = false)
 	{
 		var root = new GameObject(name);
@@ -32,7 +33,7 @@ public class CharacterTests
 		foreach (var m in new[] { "Cap", "Hat", "Shirt", "Jeans", "Boots" }) Go(m, root.transform, false);
 		Renderer b = Go("Mesh", root.transform).AddComponent<SkinnedMeshRenderer>(), e = Go("Eyes", root.transform).AddComponent<MeshRenderer>(),
 			a = Go("Arms", root.transform).AddComponent<MeshRenderer>();
-		b.sharedMaterial = a.sharedMaterial = body; e.sharedMaterial = eyes;
+		b.sharedMaterial = instance; a.sharedMaterial = body; e.sharedMaterial = eyes;
 		var c = root.AddComponent<CharacterColorer>();
 		c.source = body; c.rendererToColor = new[] { b, e, a };
 		root.AddComponent<EquipmentManager>();
@@ -66,6 +67,7 @@ public class CharacterTests
 		var rt = fr.gameObject.AddComponent<Camera>().targetTexture = new RenderTexture(64, 64, 16);
 		fr.gender = GENDER.Male; fr.character = male; fr.image = Go("Preview").AddComponent<RawImage>();
 		var choose = Go("Choose").AddComponent<Toggle>(); choose.onValueChanged.AddListener(fr.OnToggle);
+		Go("NoCamera").AddComponent<CharacterFrameRenderer>(); // disables itself; goes with the scene
 		var picker = Go("Red").AddComponent<Toggle>();
 		var cp = picker.gameObject.AddComponent<ColorPicker>(); cp.colorIndexInDatabase = 1; cp.gender = GENDER.Male;
 		var pages = new[] { Go("P0"), Go("P1", null, false), Go("P2", null, false) };
@@ -215,7 +217,7 @@ public class CharacterTests
 		toggle.isOn = true; toggle.isOn = false;
 		age.Select();
 		Assert.True(toggle.isOn && age.label.text == "12");
-		Assert.Equal(new[] { "12", "12", "12" }, got);
+		Assert.Equal(new[] { "12", "12" }, got);
 	}
 
 	[Fact]

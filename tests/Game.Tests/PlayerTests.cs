@@ -69,6 +69,22 @@ public class PlayerTests
 		EngineLoop.Run(20f);
 		Assert.Contains("Idle", State(p));
 		Assert.Equal(-1f, p.transform.position.y, 2);
+		// In an Idle-tagged animator state the turn does not reach Direction.
+		anim.DefineState("Idle", 0, "Idle", 1f);
+		anim.Play("Idle", 0);
+		Input.SetAxis("Horizontal", 1f);
+		EngineLoop.Run(0.2f);
+		Assert.InRange(anim.GetFloat("Direction"), -1f, 1f);
+	}
+
+	[Fact]
+	public void HoldingShiftWalksAtHalfSpeed()
+	{
+		var p = Level(0);
+		Input.SetAxis("Vertical", 1f);
+		Input.SetKey(KeyCode.LeftShift, true);
+		EngineLoop.Run(0.3f);
+		Assert.Equal(5f, p.GetComponent<CharacterAgentSM>().MoveInput);
 	}
 
 	// An obstacle ahead on the climb layer: top, depth, a ceiling over the player, standing or running.
@@ -103,16 +119,22 @@ public class PlayerTests
 		Assert.Contains("Idle", State(p));
 	}
 
-	// The player stands on ground at y 1; a post beside its path leaves the raised capsule clear at once.
-	[Fact]
-	public void ObstacleBesideThePathOnRaisedGroundIsNoLedge()
+	// The player stands on ground at y 1; a post beside its path leaves the raised capsule clear at once. With the
+	// trigger 0.8 above the feet that is a low ledge over nothing on the climb layer, measured by the post.
+	[Theory]
+	[InlineData(0f, 0f, 0f, "Idle")]
+	[InlineData(0.8f, 0.4f, 0.5f, "Climbing")]
+	public void PostBesideThePathIsNoLedgeUnlessTheTriggerIsRaised(float triggerY, float height, float width, string state)
 	{
 		var p = Level(0);
+		var trigger = p.transform.GetChild(0);
+		trigger.localPosition += Vector3.up * triggerY;
 		var post = Box(new Vector3(2, 1.5f, p.transform.position.z + 1), new Vector3(0.5f, 1, 0.5f), 8);
-		Enter(p.transform.GetChild(0).gameObject, post);
+		Enter(trigger.gameObject, post);
 		EngineLoop.Frame(0.02f);
-		Assert.Equal(0f, p.GetComponent<Animator>().GetFloat("ObstacleHeight"));
-		Assert.Contains("Idle", State(p));
+		Assert.Equal(height, p.GetComponent<Animator>().GetFloat("ObstacleHeight"), 3);
+		Assert.Equal(width, p.GetComponent<Animator>().GetFloat("ObstacleWidth"), 3);
+		Assert.Contains(state, State(p));
 	}
 
 	[Fact]
@@ -135,6 +157,20 @@ public class PlayerTests
 		Assert.True(anim.GetFloat("Speed") > 4f && p.transform.position.z > 1f);
 		agent.Move(Vector3.zero, true);
 		Assert.Equal(agent.jumpPower, body.velocity.y);
+	}
+
+	[Fact]
+	public void OlderControllerJumpsAtADropDeeperThanItself()
+	{
+		Box(new Vector3(0, -0.5f, -0.1f), new Vector3(4, 1, 0.8f));
+		Box(new Vector3(0, -3f, 1), new Vector3(4, 1, 2));
+		var p = Player();
+		var agent = p.AddComponent<CharacterAgentEx>();
+		agent.groundCheckMask = ~0;
+		for (int i = 0; i < 30; i++) { agent.Move(Vector3.zero, false); EngineLoop.Frame(0.02f); }
+		Assert.Equal(0f, p.transform.position.y); // standing at the edge is no jump
+		agent.Move(Vector3.forward, false);
+		Assert.Equal(agent.jumpPower, p.GetComponent<Rigidbody>().velocity.y);
 	}
 
 	// The camera on a player at the origin, after its 2 s swing behind it.
@@ -288,6 +324,19 @@ public class PlayerTests
 	}
 
 	[Fact]
+	public void TriggerConditionFiresOncePerSetFlagAlsoInADeepCopy()
+	{
+		var flag = new System.Runtime.CompilerServices.StrongBox<bool>();
+		var a = new Rec("a");
+		a.SetTransitions(new[] { new FSMTransition<List<string>>(new Rec("b"), new FSMTriggerCondition(flag)) });
+		var copy = a.DeepCopy().Transitions[0];
+		Assert.False(copy.IsTriggered());
+		flag.Value = true;
+		Assert.True(copy.IsTriggered());
+		Assert.False(copy.IsTriggered() || flag.Value);
+	}
+
+	[Fact]
 	public void GroundCheckSnapsDownOnlyWhenNotRising()
 	{
 		Box(new Vector3(0, -0.5f, 0), new Vector3(4, 1, 4));
@@ -304,16 +353,19 @@ public class PlayerTests
 		Assert.Equal(y - 0.1f, p.transform.position.y, 4);
 	}
 
-	// Boxes give flat normals: leaning back, the cast down ahead meets a wall's face, a hit well within the drop limit.
-	[Fact]
-	public void JumpSlopeCheckReadsAFaceAheadAsANegativeSlopeAndNoDrop()
+	// Boxes give flat normals: leaning back, the cast down ahead meets a wall's face, a hit well within the drop limit;
+	// upright over ground 2 below the feet, it finds a drop deeper than the player.
+	[Theory]
+	[InlineData(-30f, 0f, 1f, 4f, -77.94f, false)]
+	[InlineData(0f, -2.5f, 0.5f, 1f, 0f, true)]
+	public void JumpSlopeCheckReadsAFaceAheadAsANegativeSlopeAndADeepDropAsAJump(float lean, float y, float z, float height, float expected, bool drop)
 	{
-		Box(new Vector3(0, 0, 1), new Vector3(4, 4, 1));
+		Box(new Vector3(0, y, z), new Vector3(4, height, 1));
 		var p = Player();
-		p.transform.rotation = Quaternion.Euler(-30, 0, 0);
+		p.transform.rotation = Quaternion.Euler(lean, 0, 0);
 		float slope; bool jump;
 		p.AddComponent<CharacterAgentSM>().JumpSlopeCheck(out slope, out jump);
-		Assert.Equal(-77.94f, slope, 1);
-		Assert.False(jump);
+		Assert.Equal(expected, slope, 1);
+		Assert.Equal(drop, jump);
 	}
 }
