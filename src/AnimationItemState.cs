@@ -47,9 +47,9 @@ public class AnimationItemState : StateMachineBehaviour {
 			Active( true );
 		}
 
-		// This also hides items early when deactivateExitTime is below the current normalized
-		// time, even if shown at entry.
-		if( active && stateInfo.normalizedTime > deactivateExitTime ) {
+		// A deactivateExitTime of 0 leaves hiding to the exit; otherwise this also hides items
+		// shown at entry once the normalized time passes it.
+		if( active && deactivateExitTime > 0f && stateInfo.normalizedTime > deactivateExitTime ) {
 
 			Active( false );
 		}

@@ -19,8 +19,9 @@ public class AudioToggle : MonoBehaviour
 
     void Start()
     {
-        // The mixer's startup value is taken as the "on" volume; it must be read before
-        // ChangeState can set the mute level.
+        // The mixer's own value is taken as the "on" volume: cleared first, as an earlier scene may
+        // have left it at the mute level, and read before ChangeState can set that level.
+        audioMixer.ClearFloat(audioParamName);
         audioMixer.GetFloat(audioParamName, out defaultVolume);
 
         //should tell us when the toggle should listens

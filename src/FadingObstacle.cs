@@ -97,7 +97,7 @@ public class FadingObstacle : MonoBehaviour {
 			
 			// Set the alpha based on how far/near the object is from the camera
 			float objectXDistance = lastDistance - minCameraDistance;
-			float objectYDistance = maxCameraDistance - lastDistance;
+			float objectYDistance = maxCameraDistance - minCameraDistance;
 			float alpha = 0f;
 			
 			if( objectYDistance == 0f ) {
@@ -105,8 +105,8 @@ public class FadingObstacle : MonoBehaviour {
 				return;
 			}
 			
-			// Ratio grows from 0 at min toward large values near max, e.g. min 0.5, max 2.5,
-			// distance 1.5 gives 1 / 1 = 1.
+			// Ratio grows from 0 at min to 1 at max, e.g. min 0.5, max 2.5, distance 1.5 gives
+			// 1 / 2 = 0.5.
 			alpha = objectXDistance / objectYDistance;
 
 			transparentM.SetFloat( "_AlphaPower", alpha );

@@ -68,7 +68,7 @@ public class GlobalWind : MonoBehaviour {
 
             //average position between x & z axis. 
             //world position originated from object
-            Mesh mesh = fo.GetComponent<MeshFilter>().sharedMesh;
+            Mesh mesh = fo.GetComponent<MeshFilter>().mesh;
             Vector3[] vertices = mesh.vertices;
             Vector2[] wordPosAverage = new Vector2[vertices.Length];
 

@@ -34,8 +34,8 @@ public class SAOManager : MonoBehaviour {
 	void SetShadowCasters () {
 		Matrix4x4 shadowCastersMatrix = new Matrix4x4();
 
-        // Exactly three casters are packed, one per matrix row; fewer than three throws.
-        for (int i = 0; i < 3; i++) {
+        // Up to three casters are packed, one per matrix row; missing ones leave their row zero.
+        for (int i = 0; i < 3 && i < shadowCasters.Length; i++) {
             SAOShadowCaster sc = shadowCasters[i];
             // Each row is position xyz plus radius in w.
             shadowCastersMatrix.SetRow(i, GetShadowCasterParams(sc.Position, sc.radius));

@@ -66,9 +66,11 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> values = new Dictionary<string, float>();
-        // Also how the host presets a parameter's value.
+        readonly Dictionary<string, float> values = new Dictionary<string, float>(), snapshot = new Dictionary<string, float>();
+        /// <summary>For the host: a parameter's value in the mixer asset's snapshot, which ClearFloat returns to.</summary>
+        public void SetSnapshotFloat(string name, float value) { snapshot[name] = value; }
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
+        public bool ClearFloat(string name) { return values.Remove(name); }
+        public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value) || snapshot.TryGetValue(name, out value); }
     }
 }

@@ -333,24 +333,12 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Resolution
-	{
-		public int width, height, refreshRate;
-	}
-
 	/// <summary>Screen size (1920x1080 unless the host sets it; reset by EngineLoop.Reset).</summary>
 	public static class Screen
 	{
-		static Resolution? current;
-		static Screen() { EngineLoop.Resetting += () => { width = 1920; height = 1080; current = null; }; }
+		static Screen() { EngineLoop.Resetting += () => { width = 1920; height = 1080; }; }
 		public static int width { get; set; } = 1920;
 		public static int height { get; set; } = 1080;
-		/// <summary>The display's resolution: width x height at 60 Hz unless the host sets it.</summary>
-		public static Resolution currentResolution
-		{
-			get { return current ?? new Resolution { width = width, height = height, refreshRate = 60 }; }
-			set { current = value; }
-		}
 	}
 
 	public static class StaticBatchingUtility

@@ -34,16 +34,20 @@ public class EnvironmentTests
 	{
 		var m = Mat();
 		var bent = Foliage(m, new Vector3(3, 0, 4), true);
+		var twin = Foliage(m, new Vector3(1, 0, 1), true);
+		var shared = twin.GetComponent<MeshFilter>().sharedMesh = bent.GetComponent<MeshFilter>().sharedMesh;
 		var still = Foliage(m, Vector3.zero, false);
 		var bare = Add<FoliageObject>(Vector3.zero);
 		var wind = Add<GlobalWind>(Vector3.zero);
 		EngineLoop.Frame(0.1f);
 		Assert.False(bare.enabled);
 		Assert.Equal(new[] { new Vector2(0, 7), new Vector2(2, 7) }, bent.GetComponent<MeshFilter>().sharedMesh.uv3);
+		Assert.Equal(new[] { new Vector2(0, 2), new Vector2(2, 2) }, twin.GetComponent<MeshFilter>().sharedMesh.uv3);
+		Assert.Empty(shared.uv3);
 		Assert.Equal(new Vector2[2], still.GetComponent<MeshFilter>().sharedMesh.uv3);
 		var batch = Assert.Single(StaticBatchingUtility.combined);
 		Assert.Same(wind.gameObject, batch.Key);
-		Assert.Equal(new[] { bent.gameObject, still.gameObject }, batch.Value);
+		Assert.Equal(new[] { bent.gameObject, twin.gameObject, still.gameObject }, batch.Value);
 		Assert.True(Shader.IsKeywordEnabled("SIMPLE_WIND"));
 		Assert.Equal(5f, m.GetFloat("_WindSpeed"));
 		Assert.Equal(new Color(0, 0, 1), m.GetColor("_WindDir"));
@@ -92,11 +96,11 @@ public class EnvironmentTests
 		var r = wall.GetComponent<Renderer>();
 		EngineLoop.Frame(0.1f);
 		var copy = r.sharedMaterial;
-		Assert.Equal(3f, copy.GetFloat("_AlphaPower"), 3);
+		Assert.Equal(0.75f, copy.GetFloat("_AlphaPower"), 3);
 		Assert.Same(own, plain.GetComponent<Renderer>().sharedMaterial);
 		wall.transform.position = new Vector3(0, 0, 1);
 		EngineLoop.Frame(0.1f);
-		Assert.Equal(1f / 3f, copy.GetFloat("_AlphaPower"), 3);
+		Assert.Equal(0.25f, copy.GetFloat("_AlphaPower"), 3);
 		wall.transform.position = new Vector3(0, 0, 0.3f);
 		EngineLoop.Frame(0.1f);
 		Assert.Equal(0f, copy.GetFloat("_AlphaPower"));
@@ -158,11 +162,17 @@ public class EnvironmentTests
 		for (int i = 0; i < 3; i++) { sao.shadowCasters[i] = Add<SAOShadowCaster>(new Vector3(i, 2, 3)); sao.shadowCasters[i].radius = i + 1; }
 		var none = Add<SAOManager>(Vector3.zero);
 		none.shadowCasters = new SAOShadowCaster[0];
+		var one = Add<SAOManager>(Vector3.zero);
+		var single = one.gameObject.AddComponent<MeshRenderer>();
+		single.sharedMaterial = Mat();
+		one.shadowCasters = new[] { sao.shadowCasters[2] };
 		EngineLoop.Run(1f, 0.25f);
 		Near(new Vector2(1, 2), m.GetTextureOffset("_MainTex"));
 		Near(new Vector2(1.5f, 3), m.GetTextureOffset("_LayerTex"));
 		var rows = shade.material.GetMatrix("_ShadowCasters");
 		for (int i = 0; i < 3; i++) Assert.Equal(new Vector4(i, 2, 3, i + 1), rows.GetRow(i));
+		rows = single.material.GetMatrix("_ShadowCasters");
+		Assert.Equal(new[] { new Vector4(2, 2, 3, 3), default(Vector4), default(Vector4) }, new[] { rows.GetRow(0), rows.GetRow(1), rows.GetRow(2) });
 		Assert.False(none.enabled);
 	}
 
@@ -309,8 +319,7 @@ public class EnvironmentTests
 		var jump = ScriptableObject.CreateInstance<AnimationItemState>();
 		jump.name = "Jump";
 		jump.activateOnStart = false;
-		jump.activateStartTime = 0.3f;
-		jump.deactivateExitTime = 1f;
+		jump.activateStartTime = 0.3f; // deactivateExitTime left at 0: hidden at the exit only
 		var spawn = ScriptableObject.CreateInstance<AnimationInstantiate>();
 		spawn.objectToIntantiate = EngineLoop.MakeAsset(new GameObject("Spark"));
 		spawn.localOffset = Vector3.up;
@@ -329,6 +338,8 @@ public class EnvironmentTests
 		EngineLoop.Frame(0.2f);
 		Assert.Equal(0, hand.childCount);
 		Assert.False(ball.activeSelf);
+		EngineLoop.Frame(0.2f);
+		Assert.True(ball.activeSelf);
 		EngineLoop.Frame(0.2f);
 		Assert.True(ball.activeSelf);
 		anim.Play("Wave");

@@ -241,8 +241,8 @@ public class MiniGameTests : IDisposable
 		EngineLoop.Frame(0.1f);
 		PlayerPrefs.SetInt("Disco_MusicVol", 0);
 		var mixer = new AudioMixer();
-		mixer.SetFloat("MusicVol", -5f);
-		mixer.SetFloat("SoundVol", -3f);
+		mixer.SetSnapshotFloat("MusicVol", -5f);
+		mixer.SetSnapshotFloat("SoundVol", -3f);
 		var music = Make<AudioToggle>("Music", a => { a.audioMixer = mixer; a.audioParamName = "MusicVol"; });
 		var sound = Make<AudioToggle>("Sound", a => { a.audioMixer = mixer; a.audioParamName = "SoundVol"; });
 		EngineLoop.Frame(0.1f);
@@ -259,6 +259,14 @@ public class MiniGameTests : IDisposable
 		UnityEngine.Object.Destroy(music.gameObject);
 		EngineLoop.Frame(0.1f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Disco_MusicVol"));
+
+		// Sound muted here; the next scene's toggle, on by default, still knows the mixer's own volume.
+		sound.GetComponent<Toggle>().isOn = false;
+		Application.LoadLevel("Restaurant");
+		EngineLoop.Frame(0.1f);
+		sound = Make<AudioToggle>("Sound", a => { a.audioMixer = mixer; a.audioParamName = "SoundVol"; });
+		EngineLoop.Frame(0.1f);
+		Assert.True(sound.IsOn() && mixer.GetFloat("SoundVol", out volume) && volume == -3f);
 	}
 
 	[Fact]

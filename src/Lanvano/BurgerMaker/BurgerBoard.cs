@@ -30,7 +30,7 @@ namespace Lanvano.BurgerMaker
             this.text = GetComponentInChildren<Text>();
             
             //Fix layout position for different screen aspect ratios
-            float screenAspectRatio = ((float)Screen.currentResolution.width / (float)Screen.currentResolution.height);
+            float screenAspectRatio = ((float)Screen.width / (float)Screen.height);
 
             RectTransform rectTransform = text.GetComponent<RectTransform>();
             Vector2 offsetMin = rectTransform.offsetMin;
