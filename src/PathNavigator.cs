@@ -36,9 +36,9 @@ public class PathNavigator
 
 		if(navigationPath.circular)
 		{
-			// Wraps forward, e.g. index 4 on a 5-point path gives 0. A negative direction from 0
-			// gives -1, and GetWaypoint then returns null.
-			currentIndex = (currentIndex + direction) % navigationPath.Length;
+			// Wraps at both ends, e.g. index 4 on a 5-point path gives 0, and a negative direction
+			// from 0 gives 4.
+			currentIndex = (currentIndex + direction + navigationPath.Length) % navigationPath.Length;
 		}
 		// If not circular, (don't loop path) check the current index is within bounds and that we are going in the path direction
 		else if((direction > 0 && currentIndex < navigationPath.Length - 1) || ( direction < 0 && currentIndex > 0 ))
@@ -61,11 +61,11 @@ public class PathNavigator
 		{
 			if(navigationPath.circular)
 			{
-				currentIndex = (currentIndex + direction) % navigationPath.Length;
+				currentIndex = (currentIndex + direction + navigationPath.Length) % navigationPath.Length;
 			}
-			else if(currentIndex < navigationPath.Length - 1)
+			else if((direction > 0 && currentIndex < navigationPath.Length - 1) || ( direction < 0 && currentIndex > 0 ))
 			{
-				currentIndex++;
+				currentIndex += direction;
 			}
 		}
 		return navigationPath.GetWaypoint(currentIndex);

@@ -163,15 +163,40 @@ public class SteeringTests
 		Assert.Equal(C, path.GetNextWaypoint(1f, B));
 	}
 
+	// At the last point forward, or at the first backward: a steering path and a navigator's waypoints stop or wrap.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void PathAtItsLastPointStopsOrWraps(bool circular)
+	public void PathAtItsEndsStopsOrWraps(bool circular)
 	{
 		var path = new Path(circular, 1f, new List<Vector3> { A, B, C });
 		path.GetNextWaypoint(1f, A);
 		path.GetNextWaypoint(1f, B);
 		Assert.Equal(circular ? A : C, path.GetNextWaypoint(1f, C));
 		Assert.Equal(circular ? B : C, path.GetNextWaypoint(1f, circular ? A : C));
+		Assert.Equal(circular ? C : A, new Path(circular, 1f, new List<Vector3> { A, B, C }).GetNextWaypoint(-1f, A));
+
+		var waypoints = new GameObject("Path").AddComponent<NavigationPath>();
+		waypoints.circular = circular;
+		foreach (var p in new[] { A, B, C })
+		{
+			var w = new GameObject("Waypoint").AddComponent<NavigationWaypoint>();
+			w.transform.position = p;
+			w.radius = 1f;
+			waypoints.AddWaypoint(w);
+		}
+		var nav = new PathNavigator(waypoints);
+		Assert.Equal(circular ? C : A, nav.GetNextWaypoint(-1).position);
+		nav.ResetWaypoint();
+		Assert.Equal(circular ? C : A, nav.GetNextWaypoint(-1, A).position);
+	}
+
+	[Fact]
+	public void ArrivalSlowsWithinTheStoppingDistanceAndStopsAtTheTarget()
+	{
+		var boid = Boid<WanderingBoid>("Boid", Vector3.one);
+		boid.stoppingDistance = 2f;
+		Assert.Equal(new Vector3(1, 0, 0), boid.SteerForArrival(new Vector3(2, 1, 1)));
+		Assert.Equal(Vector3.zero, boid.SteerForArrival(Vector3.one));
 	}
 }

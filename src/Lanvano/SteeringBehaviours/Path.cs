@@ -105,16 +105,16 @@ namespace Lanvano.SteeringBehaviours {
             {
                 if (circular)
                 {
-                    // With direction -1 at index 0 the result is -1, which is out of range on the
-                    // next call.
-                    currentIndex = (int)(currentIndex + direction) % pathPoints.Count;
+                    // Adding the count before the modulo wraps direction -1 at index 0 to the last
+                    // point.
+                    currentIndex = ((int)(currentIndex + direction) + pathPoints.Count) % pathPoints.Count;
                 }
                 else
                 {
-                    // Open paths stop at the final point.
-                    if (currentIndex < pathPoints.Count-1)
+                    // Open paths stop at the final point, or at the first going backward.
+                    if ((direction > 0 && currentIndex < pathPoints.Count-1) || (direction < 0 && currentIndex > 0))
                     {
-                        currentIndex++;
+                        currentIndex += (int)direction;
                     }
                 }
             }
@@ -157,6 +157,9 @@ namespace Lanvano.SteeringBehaviours {
         private void CalcSegmentsNormals()
         {
             int s = pathPoints.Count;
+            // The last point keeps no normal: one left from before a removal is dropped, and the
+            // loop restores it for an earlier duplicate of the point.
+            RemoveNormal(s - 1);
             for (int i = 0; i < s - 1; i++)
             {
                 Vector3 p = pathPoints[i];

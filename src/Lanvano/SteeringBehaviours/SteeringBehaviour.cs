@@ -38,9 +38,9 @@ namespace Lanvano.SteeringBehaviours
             if (relativeDir > 0.0f)
             {
                 distance = AbstractVehicle.Distance(this, target);
-                // The lookahead time scales with maxForce, so a larger maxForce predicts further
-                // ahead.
-                distance *= maxForce;
+                // The lookahead time is the distance over maxSpeed, so a farther target is
+                // predicted further ahead.
+                distance /= maxSpeed;
             }
 
             Vector3 futureTarget = target.transform.position + target.Velocity * distance;
@@ -59,7 +59,7 @@ namespace Lanvano.SteeringBehaviours
             if (relativeDir > 0.0f)
             {
                 distance = AbstractVehicle.Distance(this, target);
-                distance *= maxForce;
+                distance /= maxSpeed;
             }
 
             Vector3 futureTarget = target.transform.position + target.Velocity * distance;
@@ -77,8 +77,8 @@ namespace Lanvano.SteeringBehaviours
             float speed = maxSpeed * (dist / stoppingDistance);
             speed = Mathf.Min(speed, maxSpeed);
 
-            // When the agent is at the target, dist is 0 and this divides by zero.
-            Vector3 desiredVelocity = (speed / dist) * distance;
+            // At the target the direction is zero, and so is the desired velocity.
+            Vector3 desiredVelocity = distance.normalized * speed;
 
             return desiredVelocity - Velocity;
         }
