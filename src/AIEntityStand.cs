@@ -19,7 +19,6 @@ public class AIEntityStand : MonoBehaviour
 		locomotion = new AIEntityLocomotion(animator);
 		// Greeting is the whole tree, so Stand only turns and speaks.
 		greetingNode = new Greeting(transform);
-		greetingNode = new Greeting(transform);
 		greetingNode.SetAudio(audioSrc, clips);
 		behaviourTree = new BehaviourTree();
 		behaviourTree.SetRoot(greetingNode);

@@ -36,12 +36,10 @@ public class BaseVehicle : SteeringBehaviour
     {
         // Mass must be nonzero; with mass 0 the acceleration becomes infinite or NaN.
         Vector3 acceleration = steering / mass;
-        Vector3 velocityTemp = Velocity;
 
         DesiredVelocity = Velocity + acceleration;
         // Example: maxSpeed 5 and desired (6,0,8) clamp to (3,0,4).
-        velocityTemp = Vector3.ClampMagnitude(DesiredVelocity, maxSpeed);
-        Velocity = velocityTemp;
+        Velocity = Vector3.ClampMagnitude(DesiredVelocity, maxSpeed);
 
         nextPosition = transform.position + Velocity * Time.deltaTime;
     }
@@ -51,6 +49,6 @@ public class BaseVehicle : SteeringBehaviour
     /// </summary>
     public static bool IsZero(Vector3 value)
     {
-        return value.sqrMagnitude == 0 ? true : false;
+        return value.sqrMagnitude == 0;
     }
 }

@@ -41,9 +41,9 @@ public class JumpingWanderingBoid : WanderingBoid
 			if ( t <= 1f )
 			{
 				// Quadratic Bezier through the midpoint raised 0.5 above the straight line.
-				Vector3 x = Utils.BezierPoint3D (startPos, midPos, targetPos, t);
-				transform.rotation = Quaternion.LookRotation(x - transform.position);
-				transform.position = x;
+				Vector3 arcPoint = Utils.BezierPoint3D (startPos, midPos, targetPos, t);
+				transform.rotation = Quaternion.LookRotation(arcPoint - transform.position);
+				transform.position = arcPoint;
 			}
 			else
 			{

@@ -59,6 +59,6 @@ public class NavigationPath : MonoBehaviour
 	
 	public bool IsEmpty()
 	{
-		return (pathWaypoints == null || pathWaypoints.Count == 0) ? true : false;
+		return pathWaypoints == null || pathWaypoints.Count == 0;
 	}
 }

@@ -29,9 +29,8 @@ public class PathFollow : BaseVehicle
 
     private Vector3 AccumulateForce()
     {   
-        Vector3 force = Vector3.zero;
         // Direction 1 means forward along the path.
-        force = SteerToFollowPath(1, navigator);
+        Vector3 force = SteerToFollowPath(1, navigator);
         force = Vector3.ClampMagnitude (force, maxForce);
         return force;
     }

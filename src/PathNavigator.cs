@@ -14,7 +14,7 @@ public class PathNavigator
 	{    
 		this.navigationPath = navPath;
 		// hasPath is captured here; waypoints added to the path later do not change it.
-		hasPath = (navPath != null) ? !this.navigationPath.IsEmpty() : false;
+		hasPath = navPath != null && !this.navigationPath.IsEmpty();
 	}
 
 	public bool HasPath
@@ -25,7 +25,7 @@ public class PathNavigator
 	public void SetPath(NavigationPath newPath)
 	{
 		this.navigationPath = newPath;
-		hasPath = (newPath != null) ? !this.navigationPath.IsEmpty() : false;
+		hasPath = newPath != null && !this.navigationPath.IsEmpty();
 		currentIndex = 0;
 	}
 	
@@ -92,18 +92,18 @@ public class PathNavigator
 		if(!hasPath)
 			return null;
 
-		float shortestSqrTime = float.MaxValue;
+		float shortestSqrDistance = float.MaxValue;
 		NavigationWaypoint nearestWaypoint = null;
 		
 		for(int i = 0; i < navigationPath.Length; i++)
 		{
 			NavigationWaypoint waypoint = navigationPath.GetWaypoint(i);
-			float sqrTime = (target - waypoint.position).sqrMagnitude;
-			if(sqrTime < shortestSqrTime)
+			float sqrDistance = (target - waypoint.position).sqrMagnitude;
+			if(sqrDistance < shortestSqrDistance)
 			{
 				// As a side effect the nearest waypoint becomes the current one.
 				currentIndex = i;
-				shortestSqrTime = sqrTime;
+				shortestSqrDistance = sqrDistance;
 				nearestWaypoint = waypoint;
 			}
 		}
@@ -125,11 +125,11 @@ public class PathNavigator
 
 		if(direction > 0)
 		{
-			return (navigationPath.circular == true) ? false : currentIndex == navigationPath.Length - 1;
+			return !navigationPath.circular && currentIndex == navigationPath.Length - 1;
 		}
 		else
 		{
-			return (navigationPath.circular == true) ? false : currentIndex == 0;
+			return !navigationPath.circular && currentIndex == 0;
 		}
 	}
 

@@ -23,9 +23,9 @@ namespace Lanvano.BehaviourTree
 		/// </summary>
 		private float minTargetDistanceSqr = 100;
 		
-		public Greeting(Transform parent)
+		public Greeting(Transform owner)
 		{
-			transform = parent;
+			transform = owner;
 		}
 		
 		public void SetTarget(Transform target)

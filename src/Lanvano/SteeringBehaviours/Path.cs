@@ -128,7 +128,7 @@ namespace Lanvano.SteeringBehaviours {
         public Vector3 NearestPoint(Vector3 target)
         {
             float nearestDistance = float.MaxValue;
-            Vector3 NearestPosition = Vector3.zero;
+            Vector3 nearestPosition = Vector3.zero;
 
             for (int i = 0; i < pathPoints.Count; i++)
             {
@@ -138,11 +138,11 @@ namespace Lanvano.SteeringBehaviours {
                 if (sqrDistance < nearestDistance)
                 {
                     nearestDistance = sqrDistance;
-                    NearestPosition = point;
+                    nearestPosition = point;
                 }
             }
 
-            return NearestPosition;
+            return nearestPosition;
         }
 
         public bool IsEmpty()

@@ -105,7 +105,7 @@ namespace Lanvano.SteeringBehaviours
             // Null or empty groups produce no force.
             if (group == null || group.Length == 0) { return Vector3.zero; }
 
-            Vector3 vector = Vector3.zero;
+            Vector3 separation = Vector3.zero;
             int count = 0;
             for (int i = 0; i < group.Length; i++)
             {
@@ -116,7 +116,7 @@ namespace Lanvano.SteeringBehaviours
 
                 if (IsInLocalNeighbourhood(agent.transform.position, minDistance, maxDistance, cosViewAngle))
                 {
-                    vector += this.transform.position - agent.transform.position;
+                    separation += this.transform.position - agent.transform.position;
                     count++;
                 }
             }
@@ -124,17 +124,17 @@ namespace Lanvano.SteeringBehaviours
             if (count > 0)
             {
                 // Returns a unit direction, so neighbour distance does not change its strength.
-                vector = (vector / count).normalized;
+                separation = (separation / count).normalized;
             }
 
-            return vector;
+            return separation;
         }
 
         public Vector3 SteerForCohension(float minDistance, float maxDistance, float cosViewAngle, AbstractVehicle[] group)
         {
             if (group == null || group.Length == 0) { return Vector3.zero; }
 
-            Vector3 vector = Vector3.zero;
+            Vector3 cohesion = Vector3.zero;
             Vector3 centerOfMass = Vector3.zero;
             int count = 0;
 
@@ -153,17 +153,17 @@ namespace Lanvano.SteeringBehaviours
             {
                 // Averaged over neighbours only, leaving this agent out.
                 centerOfMass = centerOfMass / count;
-                vector = (centerOfMass - this.transform.position).normalized;
+                cohesion = (centerOfMass - this.transform.position).normalized;
             }
 
-            return vector;
+            return cohesion;
         }
 
         public Vector3 SteerForAlignment(float minDistance, float maxDistance, float cosViewAngle, AbstractVehicle[] group)
         {
             if (group == null || group.Length == 0) { return Vector3.zero; }
 
-            Vector3 vector = Vector3.zero;
+            Vector3 alignment = Vector3.zero;
             int count = 0;
             foreach (AbstractVehicle agent in group)
             {
@@ -171,19 +171,19 @@ namespace Lanvano.SteeringBehaviours
 
                 if (IsInLocalNeighbourhood(agent.transform.position, minDistance, maxDistance, cosViewAngle))
                 {
-                    vector += agent.transform.forward;
+                    alignment += agent.transform.forward;
                     count++;
                 }
             }
 
             if (count > 0)
             {
-                vector = vector / count;
+                alignment = alignment / count;
                 // Steers by the gap between the neighbours' average heading and its own.
-                vector = (vector - this.transform.forward).normalized;
+                alignment = (alignment - this.transform.forward).normalized;
             }
 
-            return vector;
+            return alignment;
         }
 
         public Vector3 SteerForWander()
@@ -212,8 +212,8 @@ namespace Lanvano.SteeringBehaviours
             direction = Mathf.Clamp(direction, -1, 1);
             // A random fraction of the current velocity adds jitter to the point tested against
             // the path.
-            Vector3 velocity = transform.position + Random.value * this.velocity;
-            Vector3 target = pathNavigator.GetNextWaypoint(direction, velocity).position;
+            Vector3 probePoint = transform.position + Random.value * this.velocity;
+            Vector3 target = pathNavigator.GetNextWaypoint(direction, probePoint).position;
             return SteerForSeek(target);
         }
 
