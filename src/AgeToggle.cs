@@ -18,10 +18,10 @@ public class AgeToggle : MonoBehaviour
 	/// <summary>
 	/// Earlier listeners are removed first, so calling Set again does not stack callbacks.
 	/// </summary>
-	public void Set(int value, UnityAction<string> a)
+	public void Set(int value, UnityAction<string> onSelected)
 	{
 		label.text = value.ToString();
-		action = a;
+		action = onSelected;
 
 		toggle.onValueChanged.RemoveAllListeners();
 		toggle.onValueChanged.AddListener(OnChangeState);

@@ -114,7 +114,7 @@ public class CameraMovement : MonoBehaviour {
 			
 			// Yaw is taken from where the camera already sits relative to the head, so in follow
 			// mode the camera trails the player instead of rotating with them.
-			rot.y = Mathf.Atan2( dif.x, dif.z ) * 180.0f / 3.1415927f;
+			rot.y = Mathf.Atan2( dif.x, dif.z ) * 180.0f / Mathf.PI;
 			
 			if( !isForceZoom ) {
 

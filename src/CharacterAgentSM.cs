@@ -74,21 +74,12 @@ public class CharacterAgentSM : MonoBehaviour
         climbingState = new ClimbingState();
 
         // Shared by idle and running, so any frame with no ground contact switches to falling.
-        FSMTransition<CharacterAgentSM> aboveGround = new FSMTransition<CharacterAgentSM>(fallingState, new FSMCondition(() => { return onGround == false; }));
-        FSMTransition<CharacterAgentSM> toIdle = new FSMTransition<CharacterAgentSM>(idleState, new FSMCondition(() => { 
-        	bool check = true; 
-    		return velocity.sqrMagnitude <= 0 && moveInput <= 0 && onGround == check; 
-    	}));
-        FSMTransition<CharacterAgentSM> toRunning = new FSMTransition<CharacterAgentSM>(runningState, new FSMCondition(() => { 
-        	bool check = true; 
-			return (velocity.sqrMagnitude > 0 || moveInput > 0) && onGround == check; 
-		}));
+        FSMTransition<CharacterAgentSM> aboveGround = new FSMTransition<CharacterAgentSM>(fallingState, new FSMCondition(() => !onGround));
+        FSMTransition<CharacterAgentSM> toIdle = new FSMTransition<CharacterAgentSM>(idleState, new FSMCondition(() => velocity.sqrMagnitude <= 0 && moveInput <= 0 && onGround));
+        FSMTransition<CharacterAgentSM> toRunning = new FSMTransition<CharacterAgentSM>(runningState, new FSMCondition(() => (velocity.sqrMagnitude > 0 || moveInput > 0) && onGround));
         // Unlike toIdle, this ignores leftover velocity, so landing with no input goes straight to
         // idle.
-        FSMTransition<CharacterAgentSM> groundedIdle = new FSMTransition<CharacterAgentSM>(idleState, new FSMCondition(() => { 
-            bool check = true; 
-            return moveInput <= 0 && onGround == check; 
-        }));
+        FSMTransition<CharacterAgentSM> groundedIdle = new FSMTransition<CharacterAgentSM>(idleState, new FSMCondition(() => moveInput <= 0 && onGround));
 
         FSMTransition<CharacterAgentSM> toClimbing = new FSMTransition<CharacterAgentSM>(climbingState, new FSMCondition(() => climb));
         // Transition order sets priority if more than one condition holds.
@@ -208,8 +199,8 @@ public class CharacterAgentSM : MonoBehaviour
         slope = 0.0f;
         jump = false;
         float halfPHeight = playerHeight * 0.5f;
-        float tripleRSize = playerRadius * 2;
-        Vector3 frontOffset = transform.forward * tripleRSize;
+        float rayForward = playerRadius * 2;
+        Vector3 frontOffset = transform.forward * rayForward;
         Vector3 rayStart = transform.position + transform.up * halfPHeight + frontOffset;
         Vector3 rayEnd = transform.position + frontOffset;
         Ray ray = new Ray(rayStart, rayEnd - rayStart);

@@ -46,7 +46,7 @@ public class CharacterClimbTrigger : MonoBehaviour
         
         start = player.position + Vector3.up * (playerHeight - playerRadius);
 		float fullRadius = playerRadius * 2;
-		float upperRadius = playerHeight * 2;
+		float minCeilingDistance = playerHeight * 2;
 		float maxClimbHeight = playerHeight * maxClimbHeightMultiplier;
 
 		Vector3 ledgePoint = transform.position;
@@ -63,7 +63,7 @@ public class CharacterClimbTrigger : MonoBehaviour
 		{
 			if(hits[i].collider.isTrigger) continue;
 			
-			if(hits[i].distance < upperRadius)
+			if(hits[i].distance < minCeilingDistance)
 			{
 				Utils.DebugLog(gameObject, "Ceiling is too low!");
 				return;

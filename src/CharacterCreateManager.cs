@@ -169,7 +169,7 @@ public class CharacterCreateManager : MonoBehaviour, IEquipHandler, ICharacterSe
 
 	#endregion
 
-	#region IEquiHandler implementation
+	#region IEquipHandler implementation
 
 	public bool Equip(EquipableItem item)
 	{

@@ -55,12 +55,11 @@ public class CharacterLocomotion
         if (speed > 2.5 || (speed - current) < 0)
             currDampTime = speedDampTime;
 		
-		float finalRotAngle = rotationAngle;
 		// A very large damp time freezes Direction while in a tagged state.
-		float finalDir 		= inIdleTag ? 100000 : 0;
+		float directionDampTime = inIdleTag ? 100000 : 0;
 
 		animator.SetFloat(param_SpeedHash, speed, currDampTime, Time.deltaTime);
-		animator.SetFloat(param_RotDirection, finalRotAngle, finalDir, Time.deltaTime);
+		animator.SetFloat(param_RotDirection, rotationAngle, directionDampTime, Time.deltaTime);
 		animator.SetFloat(param_ObstacleWidthHash, climbData.width);
 		animator.SetFloat(param_ObstacleHeightHash, climbData.height);
 	}

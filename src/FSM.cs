@@ -60,7 +60,6 @@ public class FSM<T> {
 	}
 		
 	public override string ToString () {
-		string result = string.Format("[FSM:{0}] = [ActiveState:{1}]", base.ToString(), activeState.ToString());
-		return result;
+		return string.Format("[FSM:{0}] = [ActiveState:{1}]", base.ToString(), activeState.ToString());
 	}
 }

@@ -62,12 +62,12 @@ public class FallingState : FSMState<CharacterAgentSM>
     public FallingState() : base() { }
     public FallingState(FSMTransition<CharacterAgentSM>[] trans) : base(trans) { }
 
-    public override void OnStateUpdate(CharacterAgentSM fsm)
+    public override void OnStateUpdate(CharacterAgentSM csm)
     {
         // The net force equals Physics.gravity, on top of the gravity GroundCheck turns on. A fall
         // is about twice normal gravity.
-        fsm.ApplyForce(Physics.gravity * 2 - Physics.gravity);
-        fsm.GroundCheck();
+        csm.ApplyForce(Physics.gravity * 2 - Physics.gravity);
+        csm.GroundCheck();
     }
 }
 
@@ -81,14 +81,14 @@ public class ClimbingState : FSMState<CharacterAgentSM>
     public ClimbingState() : base() { }
     public ClimbingState(FSMTransition<CharacterAgentSM>[] trans) : base(trans) { }
 
-    public override void OnStateEnter(CharacterAgentSM fsm)
+    public override void OnStateEnter(CharacterAgentSM csm)
     {
         // Turns toward the ledge when the player faces more than about 25° away from it.
-        Vector3 ledgeDif = fsm.currentClimbData.ledgePoint - fsm.transform.position;
+        Vector3 ledgeDif = csm.currentClimbData.ledgePoint - csm.transform.position;
         ledgeDif.y = 0;
         ledgeDif.Normalize();
         
-        if (Vector3.Dot(fsm.transform.forward, ledgeDif) < 0.9f)
+        if (Vector3.Dot(csm.transform.forward, ledgeDif) < 0.9f)
         {
             isFixingPosition = true;
             desiredRotation = Quaternion.LookRotation(ledgeDif);
@@ -96,9 +96,9 @@ public class ClimbingState : FSMState<CharacterAgentSM>
         timePassed = 0;
     }
 
-    public override void OnStateUpdate(CharacterAgentSM fsm)
+    public override void OnStateUpdate(CharacterAgentSM csm)
     {
-        base.OnStateUpdate(fsm);
+        base.OnStateUpdate(csm);
         if (isFixingPosition)
         {
             // timePassed goes up three times faster than real time, so the turn ends after about a
@@ -108,7 +108,7 @@ public class ClimbingState : FSMState<CharacterAgentSM>
                 isFixingPosition = false;
                 return;
             }
-            fsm.transform.rotation = Quaternion.Slerp(fsm.transform.rotation, desiredRotation, timePassed);
+            csm.transform.rotation = Quaternion.Slerp(csm.transform.rotation, desiredRotation, timePassed);
             timePassed += Time.deltaTime * 3;
         }
     }

@@ -60,8 +60,6 @@ public class FSMState<T> {
 			newTransitions[i] = this.transitions[i].DeepCopy();
 		}
 
-		FSMState<T> result = new FSMState<T>(newTransitions);
-
-		return result;
+		return new FSMState<T>(newTransitions);
 	}
 }

@@ -26,7 +26,7 @@ public class ImpressionIdlePicker : MonoBehaviour
 	{
 		if(CanPlayNewAnimation())
 		{
-			animator.SetInteger(param_ImpressionNumberHash, GetHashForSlotType(slotType));
+			animator.SetInteger(param_ImpressionNumberHash, GetImpressionNumberForSlotType(slotType));
 			animator.SetTrigger(param_DoImpressionHash);
 		}
 	}
@@ -35,7 +35,7 @@ public class ImpressionIdlePicker : MonoBehaviour
 	/// Maps slots to ImpressionNumber values: head 1, upper body 2, legs 3, feet 4, anything else
 	/// 0.
 	/// </summary>
-	int GetHashForSlotType(EQUIP_SLOT slotType)
+	int GetImpressionNumberForSlotType(EQUIP_SLOT slotType)
 	{
 		int result = 0;
 

@@ -23,7 +23,7 @@ public class PortraitCamera : MonoBehaviour {
 
 		camera.targetTexture = targetTexture;
 
-		Spawner.PlayerSpawnedEvent += new Spawner.PlayerSpawned( OnPlayerSpawned );
+		Spawner.PlayerSpawnedEvent += OnPlayerSpawned;
 	}
 
 	public void TakeSnapshot() {
@@ -34,7 +34,7 @@ public class PortraitCamera : MonoBehaviour {
 		}
 
 		transform.position = player.TransformPoint( portraitPoint.LocalPosition );
-		transform.rotation = player.transform.localRotation * portraitPoint.LocalRotation;
+		transform.rotation = player.localRotation * portraitPoint.LocalRotation;
 
 		camera.Render();
 	}
@@ -47,11 +47,11 @@ public class PortraitCamera : MonoBehaviour {
 	private void OnPlayerSpawned( Transform t ) {
 
 		// Listens to spawn only once; afterwards equipment changes trigger new snapshots.
-		Spawner.PlayerSpawnedEvent -= new Spawner.PlayerSpawned( OnPlayerSpawned );
+		Spawner.PlayerSpawnedEvent -= OnPlayerSpawned;
 
 		player = t;
 
-		EquipmentManager.EquipmentChangedEvent += new EquipmentManager.EquipmentChanged( OnEquipmentChanged );
+		EquipmentManager.EquipmentChangedEvent += OnEquipmentChanged;
 
 		TakeSnapshot();
 	}
@@ -61,8 +61,8 @@ public class PortraitCamera : MonoBehaviour {
 	/// </summary>
 	private void OnDestroy() {
 
-		EquipmentManager.EquipmentChangedEvent -= new EquipmentManager.EquipmentChanged( OnEquipmentChanged );
-		Spawner.PlayerSpawnedEvent -= new Spawner.PlayerSpawned( OnPlayerSpawned );
+		EquipmentManager.EquipmentChangedEvent -= OnEquipmentChanged;
+		Spawner.PlayerSpawnedEvent -= OnPlayerSpawned;
 	}
 
 }

@@ -62,7 +62,7 @@ public class Spawner : SingletonMonoBehaviour<Spawner>
         // Camera and player UI are set up before listeners hear of the spawn.
         cameraScript.SetPlayer(go.transform);
         UIManager.Instance.CreatePlayerUI();
-        FirePlayerSpanwedEvent(playerTransform);
+        FirePlayerSpawnedEvent(playerTransform);
     }
 
     SpawnPoint GetRandomSpawnPoint()
@@ -87,7 +87,7 @@ public class Spawner : SingletonMonoBehaviour<Spawner>
         return spawnPoints[0];
     }
 
-    static void FirePlayerSpanwedEvent(Transform playerTransform)
+    static void FirePlayerSpawnedEvent(Transform playerTransform)
     {
         // The event is static, so listeners must unsubscribe or stay subscribed across scenes.
         if (PlayerSpawnedEvent != null)
