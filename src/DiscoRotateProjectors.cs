@@ -6,7 +6,7 @@ public class DiscoRotateProjectors : MonoBehaviour {
 	public Quaternion toRotation;
 	public Quaternion currentRotation;
 	public float timer;
-	private int randNumb;
+	private int randomAngle;
 	private float numb;
 	
 	void Start () {
@@ -38,7 +38,7 @@ public class DiscoRotateProjectors : MonoBehaviour {
 		currentRotation = gameObject.transform.rotation;
 		// Both Y and Z get the same random angle in [90, 268], as the int Range excludes the upper
 		// bound.
-		randNumb = Random.Range (90, 269);
-		toRotation = Quaternion.Euler(-15f, randNumb, randNumb);
+		randomAngle = Random.Range (90, 269);
+		toRotation = Quaternion.Euler(-15f, randomAngle, randomAngle);
 	}
 }

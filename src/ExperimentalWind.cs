@@ -29,8 +29,8 @@ public class ExperimentalWind : MonoBehaviour {
 		}
 		
 		// timeSinceLastChange runs 0 to 1 between targets, which is the SmoothStep blend factor.
-		Vector2 myVelocity = SmoothStep(lastWindSpeed, newWindSpeed, timeSinceLastChange);
-        windShader.SetVector("_WindSpeed", new Vector4(myVelocity.x, myVelocity.y, myVelocity.x, myVelocity.y));
+		Vector2 windSpeed = SmoothStep(lastWindSpeed, newWindSpeed, timeSinceLastChange);
+        windShader.SetVector("_WindSpeed", new Vector4(windSpeed.x, windSpeed.y, windSpeed.x, windSpeed.y));
 	}
 
 	static Vector2 SmoothStep (Vector2 from, Vector2 to, float val){

@@ -96,18 +96,18 @@ public class FadingObstacle : MonoBehaviour {
 			GetComponent<Renderer>().sharedMaterial = transparentM;
 			
 			// Set the alpha based on how far/near the object is from the camera
-			float objectXDistance = lastDistance - minCameraDistance;
-			float objectYDistance = maxCameraDistance - minCameraDistance;
+			float distanceFromMin = lastDistance - minCameraDistance;
+			float fadeRange = maxCameraDistance - minCameraDistance;
 			float alpha = 0f;
 			
-			if( objectYDistance == 0f ) {
+			if( fadeRange == 0f ) {
 				
 				return;
 			}
 			
 			// Ratio grows from 0 at min to 1 at max, e.g. min 0.5, max 2.5, distance 1.5 gives
 			// 1 / 2 = 0.5.
-			alpha = objectXDistance / objectYDistance;
+			alpha = distanceFromMin / fadeRange;
 
 			transparentM.SetFloat( "_AlphaPower", alpha );
 		}

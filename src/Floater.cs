@@ -60,7 +60,7 @@ public class Floater : MonoBehaviour
 
 		transform.position = Easing.ApplyEasing(currentType, startPosition, direction * displacement, time, duration);
 
-		time += (float)dir * Time.deltaTime;
+		time += dir * Time.deltaTime;
     }
 
 }

@@ -20,7 +20,7 @@ public class GameLogo : MonoBehaviour {
 		GetComponent<AudioSource>().Play();
 		// The delay is in samples, 44100 being one second at 44.1 kHz; this second Play restarts
 		// the same source.
-		GetComponent<AudioSource>().Play((ulong)44100); //animations starts approx 1 second after cracking first drop
+		GetComponent<AudioSource>().Play(44100); //animations starts approx 1 second after cracking first drop
 	}
 
 	public void StartedLoadingLoop () {

@@ -64,25 +64,25 @@ public class GlobalWind : MonoBehaviour {
 
             if (r == null) continue;
 
-            Vector3 transform = fo.transform.position;
+            Vector3 position = fo.transform.position;
 
             //average position between x & z axis. 
             //world position originated from object
             Mesh mesh = fo.GetComponent<MeshFilter>().mesh;
             Vector3[] vertices = mesh.vertices;
-            Vector2[] wordPosAverage = new Vector2[vertices.Length];
+            Vector2[] worldPosAverage = new Vector2[vertices.Length];
 
             // Non-bending foliage keeps all-zero uv3, one entry per vertex.
             if (fo.isBending) {
-                for (int j = 0; j < wordPosAverage.Length; j++) {
+                for (int j = 0; j < worldPosAverage.Length; j++) {
                     float val = vertices[j].y;
                     // x holds the vertex height, y holds world x plus z; for position (3, 0, 4) y
                     // is 7.
-                    wordPosAverage[j] = new Vector2(val, transform.x + transform.z);
+                    worldPosAverage[j] = new Vector2(val, position.x + position.z);
                 }
             }
 
-            mesh.uv3 = wordPosAverage;
+            mesh.uv3 = worldPosAverage;
 
             //updated dictionary holding GameObjects in batch groups
             if (batchGroups.ContainsKey(r.sharedMaterial)) {

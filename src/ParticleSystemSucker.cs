@@ -25,10 +25,10 @@ public class ParticleSystemSucker : MonoBehaviour {
 
         for (int i = 0; i < particles.Length; i++)
         {
-            Vector3 velocity = target - particles[i].position;
+            Vector3 toTarget = target - particles[i].position;
             // Remaining distance over remaining lifetime: 4 units away with 2 seconds left gives
             // speed 2.
-            particles[i].velocity = velocity / particles[i].lifetime;
+            particles[i].velocity = toTarget / particles[i].lifetime;
         }
         particleSystem.SetParticles(particles, c);
     }

@@ -36,7 +36,7 @@ public class SceneChanger : MonoBehaviour
         
         loading = true;
         target = levelName;
-        screen = (GameObject)Instantiate(loadingScreen);
+        screen = Instantiate(loadingScreen);
         StartCoroutine("LoadLevelRoutine");
         
     }

@@ -50,7 +50,7 @@ public class ScrollRectSnap : MonoBehaviour
 			points = new float[screens];
 			// Points span 0..1 inclusive, so 5 screens give a step of 0.25 and points 0, 0.25,
 			// 0.5, 0.75, 1. A single screen gives one point at 0.
-			stepSize = screens > 1 ? 1.0f/(float)(screens - 1) : 0f;
+			stepSize = screens > 1 ? 1.0f/(screens - 1) : 0f;
 
 			for (int i =0;i < screens ;i++ )
 			{

@@ -27,26 +27,21 @@ public class SongsDatabase : SingletonMonoBehaviour<SongsDatabase> {
 			XDocument xmlDoc = XDocument.Parse(songsAssetXml.text);
 
 			XElement songsRoot = xmlDoc.Root.Element(levelDiff);
-			var songsList = songsRoot.Elements();
+			var songElements = songsRoot.Elements();
 
-			foreach(var song in songsList)
+			foreach(var song in songElements)
 			{
 				Dictionary<string, string> sd = new Dictionary<string, string>();
 
-				var name = song.Element("name");
-				string songName = name.Value;
-
-				var index = song.Element("index");
-				string songIndex = index.Value;
-
-				var starsRequired = song.Element("starsRequired");
-				string stars = starsRequired.Value;
+				string songName = song.Element("name").Value;
+				string songIndex = song.Element("index").Value;
+				string stars = song.Element("starsRequired").Value;
 
 				sd.Add("name", songName);
 				sd.Add("index", songIndex);
 				sd.Add("starsRequired", stars);
 
-				this.songsList.Add(sd);
+				songsList.Add(sd);
 			}
 
 		}

@@ -3,8 +3,8 @@ using UnityEngine;
 public class UVScroller : MonoBehaviour {
 
 	public Vector2 speed;
-	private Vector2 velocity;
-	private Vector2 velocity2;
+	private Vector2 mainTexOffset;
+	private Vector2 layerTexOffset;
 	
 	void Start () {
 		if(GetComponent<Renderer>() == null) {
@@ -16,11 +16,11 @@ public class UVScroller : MonoBehaviour {
 	void Update () {
 		// Offsets keep growing without wrapping.
 		Vector2 offset = speed * Time.deltaTime;
-		velocity += offset;
+		mainTexOffset += offset;
 		// Written to the shared material, so every renderer sharing it scrolls too.
-		GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_MainTex", velocity);
+		GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_MainTex", mainTexOffset);
 		// The layer texture scrolls at 1.5 times the main speed.
-		velocity2 += offset + offset*0.5f;
-		GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_LayerTex", velocity2);
+		layerTexOffset += offset + offset*0.5f;
+		GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_LayerTex", layerTexOffset);
 	}
 }

@@ -79,7 +79,7 @@ namespace Lanvano.BurgerMaker
             text.text = string.Empty;
             IngredientDatabase ingredientDB = IngredientDatabase.Instance;
     
-            int totslPrice = 0;
+            int totalPrice = 0;
             // Only the last ingredient is checked for a bun, and only when at least two are
             // stacked, so a lone bun is still priced.
             bool containsBun = ingredients.Length > 1 && BurgerUtils.IsBun(ingredients[ingredients.Length - 1]);
@@ -89,7 +89,7 @@ namespace Lanvano.BurgerMaker
             for (var i = 0; i < len; i++)
             {
                 int individualPrice = ingredientDB.GetPriceForIngredient(ingredients[i]);
-                totslPrice += individualPrice;
+                totalPrice += individualPrice;
 
                 // The first price stands alone; each later one adds "+ price =" and a running
                 // total line, e.g. "5 + 3 =\n= 8 ".
@@ -99,7 +99,7 @@ namespace Lanvano.BurgerMaker
                 }
                 else
                 {
-                    text.text += string.Format("+{0}{1}{2}=\n={3}{4}{5}", separator, individualPrice, separator, separator, totslPrice, separator);
+                    text.text += string.Format("+{0}{1}{2}=\n={3}{4}{5}", separator, individualPrice, separator, separator, totalPrice, separator);
                 }
             } 
         }
